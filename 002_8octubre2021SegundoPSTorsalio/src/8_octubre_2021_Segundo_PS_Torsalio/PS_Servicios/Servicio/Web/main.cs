@@ -94,6 +94,67 @@ namespace PSServicio
         [System.Runtime.Serialization.EnumMemberAttribute()]
         servidores = 11,
     }
+    /// <remarks/>
+    [System.Runtime.Serialization.DataContractAttribute(Name = "Accion", Namespace = "Testing")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    public enum Accion : int
+    {
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Acumular = 0,
 
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Canjear = 1,
 
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Transferir = 2,
+    }
+    /// <remarks/>
+    [System.Runtime.Serialization.DataContractAttribute(Name = "Opcion", Namespace = "Testing")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    public enum Opcion : int
+    {
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Dia = 0,
+
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Semana = 1,
+
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Mes = 2,
+    }
+    /// <remarks/>
+    [System.Runtime.Serialization.DataContractAttribute(Name = "Carriers", Namespace = "Testing")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    public enum Carriers : int
+    {
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Todos = 0,
+
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Telcel = 1,
+
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Movistar = 2,
+
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        ATT = 3,
+
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Unefon = 4,
+
+        /// <remarks/>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Virgin = 5,
+    }
 }

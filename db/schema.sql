@@ -1,0 +1,1 @@
+-- The database of the point-of-sale back end (MariaDB).

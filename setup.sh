@@ -1,0 +1,21 @@
+#!/usr/bin/env bash
+# Installs what the project needs on Debian, starts MariaDB and loads the schema (idempotent).
+set -e
+cd "$(dirname "$0")"
+need=""
+command -v mono >/dev/null || need="$need mono-complete"
+command -v mysqld >/dev/null || need="$need mariadb-server"
+command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+if [ -n "$need" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
+fi
+mysqladmin ping >/dev/null 2>&1 || service mariadb start >/dev/null
+mysql -u root <<SQL
+CREATE DATABASE IF NOT EXISTS ps;
+CREATE USER IF NOT EXISTS 'ps'@'localhost' IDENTIFIED BY 'ps';
+CREATE USER IF NOT EXISTS 'ps'@'127.0.0.1' IDENTIFIED BY 'ps';
+GRANT ALL ON ps.* TO 'ps'@'localhost';
+GRANT ALL ON ps.* TO 'ps'@'127.0.0.1';
+SQL
+mysql -u root ps < db/schema.sql
