@@ -10,6 +10,11 @@ if [ -n "$need" ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
+# The SAT-catalog server's fixed names, and the name BrireTro resolves to check the internet, point at this machine
+# (stubs/BrireTroServer listens there).
+for h in catalogos.example catalogos-test.example www.google.com; do
+  grep -q "^127\.0\.0\.1 $h\$" /etc/hosts || echo "127.0.0.1 $h" >> /etc/hosts
+done
 mysqladmin ping >/dev/null 2>&1 || service mariadb start >/dev/null
 mysql -u root <<SQL
 CREATE DATABASE IF NOT EXISTS ps;
