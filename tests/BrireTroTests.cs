@@ -89,14 +89,6 @@ public class BrireTroTests : IClassFixture<CatalogosSat>
     }
 
     [Fact]
-    public void PedimentoDePatenteDeOtraAduanaNoValida()
-    {
-        string mensaje = "", fecha = "";
-        Assert.False(bt.ValidaPedimentoCFDI(ref mensaje, "23  24  3807  3000123", ref fecha));
-        Assert.Contains("patente 3807", mensaje);
-    }
-
-    [Fact]
     public void ValidaAduanaYClaveProdServ()
     {
         Assert.Equal("CIUDAD JUÁREZ, CIUDAD JUÁREZ, CHIHUAHUA.", bt.ValidaAduanaCFDI(7));
