@@ -10,7 +10,14 @@ if [ -n "$need" ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
+# Table names in any letter case, as the code writes them (tblrenalmacen, tblRenAlmacen).
+cnf=/etc/mysql/mariadb.conf.d/60-ps.cnf
+[ -f $cnf ] || printf '[mysqld]\nlower_case_table_names=1\n' > $cnf
 mysqladmin ping >/dev/null 2>&1 || service mariadb start >/dev/null
+if [ "$(mysql -u root -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
+  mysql -u root -e 'DROP DATABASE IF EXISTS ps'
+  service mariadb restart >/dev/null
+fi
 mysql -u root <<SQL
 CREATE DATABASE IF NOT EXISTS ps;
 CREATE USER IF NOT EXISTS 'ps'@'localhost' IDENTIFIED BY 'ps';
