@@ -13,10 +13,12 @@ fi
 # Table names in any letter case, as the code writes them (tblrenalmacen, tblRenAlmacen).
 cnf=/etc/mysql/mariadb.conf.d/60-ps.cnf
 [ -f $cnf ] || printf '[mysqld]\nlower_case_table_names=1\n' > $cnf
-mysqladmin ping >/dev/null 2>&1 || service mariadb start >/dev/null
+# The server is started without the file descriptors above 2: it must not keep the callers' lock (flock /tmp/ps-db.lock).
+servidor() { ( for fd in /proc/$BASHPID/fd/*; do fd=${fd##*/}; [ "$fd" -gt 2 ] && eval "exec $fd>&-"; done; service mariadb "$1" >/dev/null ) }
+mysqladmin ping >/dev/null 2>&1 || servidor start
 if [ "$(mysql -u root -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
   mysql -u root -e 'DROP DATABASE IF EXISTS ps'
-  service mariadb restart >/dev/null
+  servidor restart
 fi
 mysql -u root <<SQL
 CREATE DATABASE IF NOT EXISTS ps;
