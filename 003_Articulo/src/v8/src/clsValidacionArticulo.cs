@@ -702,7 +702,7 @@ namespace LandeTec
             string sSQLCompras = "";
             sCodigoArticulo = CodigoDeArticulo;
             sCodigoPpalArticulo = CodigoPrincipalArticulo(CadenaDeConexion, sCodigoArticulo);
-            string sCodigoSQL = EscaparSql(sCodigoArticulo);
+            string sCodigoSQL = EscaparSql(sCodigoPpalArticulo);
             switch (Convert.ToInt16(OpcionDeValidacion))
             {
                 case 0:
