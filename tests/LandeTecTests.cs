@@ -26,7 +26,7 @@ public class LandeTecTests
     static void Restriccion(string cod, string hi, string hf, string periodo, params DayOfWeek[] dias)
     {
         string f = "";
-        foreach (DayOfWeek d in new[] { DayOfWeek.Monday, DayOfWeek.Tuesday, DayOfWeek.Wednesday, DayOfWeek.Thursday, DayOfWeek.Friday, DayOfWeek.Saturday, DayOfWeek.Sunday })
+        foreach (DayOfWeek d in Todos)
             f += "," + (Array.IndexOf(dias, d) >= 0 ? 1 : 0);
         BaseDatos.Ejecuta("INSERT INTO tblArtRestringe (COD1_ART,HORA_INI,HORA_FIN,ACT_FEC,FEC_INI,FEC_FIN,ACT_LUN,ACT_MAR,ACT_MIE,ACT_JUE,ACT_VIE,ACT_SAB,ACT_DOM) " +
                           "VALUES ('" + cod + "','" + hi + "','" + hf + "'," + (periodo == null ? "0,'1800-01-01','1800-01-01'" : "1," + periodo) + f + ")");
