@@ -15,7 +15,14 @@ fi
 for h in catalogos.example catalogos-test.example www.google.com; do
   grep -q "^127\.0\.0\.1 $h\$" /etc/hosts || echo "127.0.0.1 $h" >> /etc/hosts
 done
+# Table names in any letter case, as the code writes them (tblrenalmacen, tblRenAlmacen).
+cnf=/etc/mysql/mariadb.conf.d/60-ps.cnf
+[ -f $cnf ] || printf '[mysqld]\nlower_case_table_names=1\n' > $cnf
 mysqladmin ping >/dev/null 2>&1 || service mariadb start >/dev/null
+if [ "$(mysql -u root -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
+  mysql -u root -e 'DROP DATABASE IF EXISTS ps'
+  service mariadb restart >/dev/null
+fi
 mysql -u root <<SQL
 CREATE DATABASE IF NOT EXISTS ps;
 CREATE USER IF NOT EXISTS 'ps'@'localhost' IDENTIFIED BY 'ps';
