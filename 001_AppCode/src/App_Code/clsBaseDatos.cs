@@ -31,7 +31,10 @@ public class clsBaseDatos
                 if (cxnBD.Substring(0, 3).ToUpper() == "DSN")
                     conexionMySQL.ConnectionString = ConfigurationSettings.AppSettings["connStringMySQL"].ToString();
                 else
+                {
                     cxnMySQL.ConnectionString = ConfigurationSettings.AppSettings["connStringMySQL"].ToString();
+                    conexionMySQL = new MySqlConnection(cxnMySQL.ConnectionString);
+                }
                 break;
             case "MSSQL":
                 tipo = "MSSQL";
