@@ -7,17 +7,16 @@ using Xunit;
 // El servicio de traspasos (WS_Traspasos) sobre clsTraspasos.Generatraspaso, con almacenes TA1/TA2 y artículos TRA*.
 public class TraspasosTests
 {
-    // Artículo en piezas con su existencia en el almacén y, si la tiene, una capa de entrada (EALM) a ese costo.
+    // Artículo en piezas con su existencia en el almacén y, si la tiene, una capa de entrada (EALM) a ese costo que caduca el 31/12/2030.
     static void Articulo(string cod, string alm, decimal exi, decimal costo)
     {
         BaseDatos.Ejecuta(
-            "INSERT IGNORE INTO tblImpuestos (COD_IMP,POR_IMP) VALUES (0,0)",
             "INSERT IGNORE INTO tblCatAlmacenes (COD_ALM) VALUES ('TA1')",
             "INSERT INTO tblCatArticulos (COD1_ART,DES1_ART,COD_IMP,IMP2_ART,COD_MON,EXI_ACT) VALUES ('" + cod + "','" + cod + "',0,0,1," + exi + ")",
             "INSERT INTO tblUndCosPreArt (COD1_ART,COD_UND,EQV_UND,COS_PRO) VALUES ('" + cod + "','PZA',1," + costo + ")",
             "INSERT INTO tblExiPorAlmacen (COD1_ART,COD_ALM,EXI_ALM) VALUES ('" + cod + "','" + alm + "'," + exi + ")");
         if (exi > 0)
-            BaseDatos.Ejecuta("INSERT INTO tblCostos (REF_MOV,FEC_MOV,COD1_ART,CAN_ART,COS_UNI,SAL_ART,EXI_ART,COD_MON,TIP_CAM,TIP_MOV,COD_ALM,COD_UND,EQV_UND,NUM_LOT,FEC_CAD,NUM_PEDIM,FEC_PEDIM) VALUES ('ENT" + cod + "','2024-01-01','" + cod + "'," + exi + "," + costo + ",0," + exi + ",1,1,'EALM','" + alm + "','PZA',1,'','1800-01-01','','1800-01-01')");
+            BaseDatos.Ejecuta("INSERT INTO tblCostos (REF_MOV,FEC_MOV,COD1_ART,CAN_ART,COS_UNI,SAL_ART,EXI_ART,COD_MON,TIP_CAM,TIP_MOV,COD_ALM,COD_UND,EQV_UND,NUM_LOT,FEC_CAD,NUM_PEDIM,FEC_PEDIM) VALUES ('ENT" + cod + "','2024-01-01','" + cod + "'," + exi + "," + costo + ",0," + exi + ",1,1,'EALM','" + alm + "','PZA',1,'','2030-12-31','','1800-01-01')");
     }
 
     // Los folios de TALM/RMER (tblConceptos) y de SALM/EALM (tblTipoConcepto) a partir de 'folio', sin serie extra.
@@ -54,9 +53,9 @@ public class TraspasosTests
         string refMov = (string)r["REF_MOV"];
         Assert.Equal(Sucursal() + "TALM0000100", refMov);
         Assert.Equal(20m, (decimal)r["COS_TOT"]); // 4 piezas de la capa a 5.00
-        Assert.Equal("TALM TA1 TA2 1 4", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD_CON,COD_ALM,ALM_REF,NUM_REN,SUM_CAN+0) FROM tblGralAlmacen WHERE REF_MOV='" + refMov + "'"));
+        Assert.Equal("TALM TA1 TA2 1 4", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD_CON,COD_ALM,ALM_REF,NUM_REN,SUM_CAN+0e0) FROM tblGralAlmacen WHERE REF_MOV='" + refMov + "'"));
         Assert.Equal(20m, Num("SELECT COS_TOT FROM tblGralAlmacen WHERE REF_MOV='" + refMov + "'"));
-        Assert.Equal("TRA1 TA1 4 5", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,COD_ALM,CAN_REN+0,COS_UNI+0) FROM tblRenAlmacen WHERE REF_MOV='" + refMov + "'"));
+        Assert.Equal("TRA1 TA1 4 5 2030-12-31", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,COD_ALM,CAN_REN+0e0,COS_UNI+0e0,FEC_CAD) FROM tblRenAlmacen WHERE REF_MOV='" + refMov + "'"));
         Assert.Equal(6m, Num("SELECT EXI_ART FROM tblCostos WHERE REF_MOV='ENTTRA1'"));
         Assert.Equal(4m, Num("SELECT CAN_SAL FROM tblAdicionalCapas WHERE REF_SAL='" + refMov + "' AND REF_ENT='ENTTRA1'"));
         Assert.Equal(6m, Num("SELECT EXI_ACT FROM tblCatArticulos WHERE COD1_ART='TRA1'"));
@@ -75,9 +74,9 @@ public class TraspasosTests
 
         string refMov = (string)r["REF_MOV"];
         Assert.Equal(Sucursal() + "RMER0000300", refMov);
-        Assert.Equal("RMER 3", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD_CON,SUM_CAN+0) FROM tblGralAlmacen WHERE REF_MOV='" + refMov + "'"));
-        Assert.Equal("TRA2 TA1 3 7", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,COD_ALM,CAN_REN+0,COS_UNI+0) FROM tblRenAlmacen WHERE REF_MOV='" + refMov + "'"));
-        Assert.Equal("EALM TA1 3 7", BaseDatos.Valor("SELECT CONCAT_WS(' ',TIP_MOV,COD_ALM,EXI_ART+0,COS_UNI+0) FROM tblCostos WHERE REF_MOV='" + refMov + "'"));
+        Assert.Equal("RMER 3", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD_CON,SUM_CAN+0e0) FROM tblGralAlmacen WHERE REF_MOV='" + refMov + "'"));
+        Assert.Equal("TRA2 TA1 3 7", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,COD_ALM,CAN_REN+0e0,COS_UNI+0e0) FROM tblRenAlmacen WHERE REF_MOV='" + refMov + "'"));
+        Assert.Equal("EALM TA1 3 7", BaseDatos.Valor("SELECT CONCAT_WS(' ',TIP_MOV,COD_ALM,EXI_ART+0e0,COS_UNI+0e0) FROM tblCostos WHERE REF_MOV='" + refMov + "'"));
         Assert.Equal(5m, Num("SELECT EXI_ACT FROM tblCatArticulos WHERE COD1_ART='TRA2'"));
         Assert.Equal(5m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA2' AND COD_ALM='TA1'"));
         // (2 x 4.00 + 3 x 7.00) / 5 = 5.80
@@ -97,7 +96,7 @@ public class TraspasosTests
 
         // 2 paquetes de 2 piezas: salen 4 piezas del componente a su costo de 3.00
         Assert.Equal(12m, (decimal)r["COS_TOT"]);
-        Assert.Equal("TRA3 4", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,CAN_REN+0) FROM tblRenAlmacen WHERE REF_MOV='" + (string)r["REF_MOV"] + "'"));
+        Assert.Equal("TRA3 4", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,CAN_REN+0e0) FROM tblRenAlmacen WHERE REF_MOV='" + (string)r["REF_MOV"] + "'"));
         Assert.Equal(6m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA3' AND COD_ALM='TA1'"));
         Assert.Equal(0m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRAP' AND COD_ALM='TA1'"));
     }

@@ -972,7 +972,7 @@ public class clsTraspasos
                             }
 
                             // se inserta en la capa de costo
-                            GrabarCapaDeCostos(sFolioPrincipal, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'", "EALM", rw.COD1_ART, Convert.ToDecimal(rw.CAN_REN), rw.COD_UND, Convert.ToDecimal(rw.EQV_UND), Convert.ToDecimal(rw.COS_UNI), Convert.ToInt16(1), Convert.ToDecimal(rw.TC_ART), rw.COD_ALM, 0, can_ren, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM);
+                            GrabarCapaDeCostos(REF_MOV, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'", "EALM", rw.COD1_ART, Convert.ToDecimal(rw.CAN_REN), rw.COD_UND, Convert.ToDecimal(rw.EQV_UND), Convert.ToDecimal(rw.COS_UNI), Convert.ToInt16(1), Convert.ToDecimal(rw.TC_ART), rw.COD_ALM, 0, can_ren, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM);
                             decimal can_art = Convert.ToDecimal(rw.CAN_REN) * Convert.ToDecimal(rw.EQV_UND);
                             //Actualiza exitencia en articulo y por almacén
                             string sqlArt = "UPDATE tblCatArticulos Set EXI_ACT = EXI_ACT + " + can_art + " WHERE COD1_ART = '" + rw.COD1_ART + "'";
@@ -1399,6 +1399,7 @@ public class clsTraspasos
         clsBaseDatos d = new clsBaseDatos();
         string sSql = "";
         bool resultado = false;
+        sCodigoPpalArticulo = CodigoPrincipalArticulo(CodigoDeArticulo);
 
         //******************************************************
         //Se crea una bandera VERDADERO si el artículo pertenece al grupo de ERRORES PROGRAMADOS
