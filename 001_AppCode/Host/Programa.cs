@@ -16,6 +16,7 @@ public class Programa
     public static void Abre(string sUrl)
     {
         Servicio(typeof(WS_PedidosPS), typeof(IWS_PedidosPS), sUrl + "WS_PedidosPS.svc");
+        Servicio(typeof(WS_Traspasos), typeof(IWS_Traspasos), sUrl + "WS_Traspasos.svc");
     }
 
     private static void Servicio(Type tServicio, Type tContrato, string sDireccion)
