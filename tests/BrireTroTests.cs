@@ -13,11 +13,16 @@ using Listas = BrireTro.BrireTro.Listas;
 // fixed name at 127.0.0.1.
 public class CatalogosSat : IDisposable
 {
-    readonly ServiceHost host = BrireTroServer.Servidor.Abre();
+    ServiceHost host;
+
+    public CatalogosSat()
+    {
+        HiloAparte.Ejecuta(() => host = BrireTroServer.Servidor.Abre());
+    }
 
     public void Dispose()
     {
-        host.Close();
+        HiloAparte.Ejecuta(() => host.Close());
     }
 }
 

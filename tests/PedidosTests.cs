@@ -49,8 +49,11 @@ public class PedidosTests
         lock (candado)
         {
             if (bAbierto) return;
-            PSServiciosServer.PSServicios.Abre("http://127.0.0.1:8091/PSServicios.svc");
-            Programa.Abre(UrlHost);
+            HiloAparte.Ejecuta(() =>
+            {
+                PSServiciosServer.PSServicios.Abre("http://127.0.0.1:8091/PSServicios.svc");
+                Programa.Abre(UrlHost);
+            });
             bAbierto = true;
         }
     }
