@@ -166,7 +166,7 @@ namespace PS_ControlPrecios
                     ArregloComprasPreciosTemp[6, x] = dPrecVentaX.ToString();
                 }
                 //por si arancel
-                clsPP.RecalcularPrecioPorParametros(CadenaDeConexion, sCodigo, dPrecSinImp, dPrecConImp, dImpto, Convert.ToDecimal(sUnidad));
+                clsPP.RecalcularPrecioPorParametros(CadenaDeConexion, sCodigo, dPrecSinImp, dPrecConImp, dImpto, dEqvUnd);
 		        dPrecSinImp = clsPP.PrecioSinImpuesto;
 		        dPrecConImp = clsPP.PrecioConImpuesto;
 

@@ -343,7 +343,7 @@ namespace PS_ControlPrecios
         public Boolean DevuelvePrecioDeOferta(String CadenaDeConexion, String CodigoDeArticulo, String OfertaActiva, String CodigoDeCliente)
         {
             Boolean bBanderaOK = false;
-            DevuelvePrecioDeOferta(CadenaDeConexion, CodigoDeArticulo, OfertaActiva,CodigoDeCliente, "");
+            bBanderaOK = DevuelvePrecioDeOferta(CadenaDeConexion, CodigoDeArticulo, OfertaActiva,CodigoDeCliente, "");
             return bBanderaOK;
         }
 
@@ -640,9 +640,9 @@ namespace PS_ControlPrecios
                 }
                 cPrecioSinImpuesto = cPrecioSinImpuestosDelArticulo;
                 cPrecioConImpuesto = cPrecioSinImpuestosDelArticulo + cPrecioCalSinImpuestos;
+                cPrecioDeLista = cPrecioConImpuesto;
             }
 
-            cPrecioDeLista = cPrecioConImpuesto;
 
             return cPrecioDeLista;
         }
@@ -818,7 +818,7 @@ namespace PS_ControlPrecios
                         if (CantidadDeArticulo > 1)
                         {
                             TablaSubformulas = Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT PRE_ART,PRE_IVA,CAN_VOL FROM tblPrecVolum WHERE COD1_ART='" + TextoSql(sCodigoDeArticulo) + 
-                                                                            "' AND COD_UND='" + TextoSql(UnidadSalida) + "' ORDER BY CAN_VOL DESC;");
+                                                                            "' AND COD_UND='" + TextoSql(UnidadSalida) + "' ORDER BY CAN_VOL;");
                             if (TablaSubformulas.Rows.Count != 0)
                             {
                                 if (CantidadDeArticulo >= Convert.ToDecimal(TablaSubformulas.Rows[0]["CAN_VOL"].ToString()))
@@ -1096,6 +1096,7 @@ namespace PS_ControlPrecios
 
                 cPrecioSinImpuesto = cPrecioSinImpuestosDelArticulo;
                 cPrecioConImpuesto = cPrecioSinImpuestosDelArticulo + cPrecioCalSinImpuestos;
+                cPrecioDeLista = cPrecioConImpuesto;
             }
 
             // Se buscan si existen politicas de precios
@@ -1105,7 +1106,6 @@ namespace PS_ControlPrecios
             mPolitica = null;
 
 
-            cPrecioDeLista = cPrecioConImpuesto;
 
             return cPrecioDeLista;
         }
