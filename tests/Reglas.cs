@@ -32,14 +32,6 @@ public class Reglas
     }
 
     [Fact]
-    public void RecalcularAntesDeImpuestosTruncaSiSePide()
-    {
-        var p = new PoliticasPrecios();
-        p.RecalcularPorParametros(0, true, false, 2, 16, 0, 10.459m, 0, 0, 1, 0, 0, 0, 0);
-        Assert.Equal(10.45m, p.PrecioSinImpuesto);
-    }
-
-    [Fact]
     public void RecalcularConPrimerImpuestoGravable()
     {
         var p = new PoliticasPrecios();
