@@ -85,6 +85,21 @@ public class TraspasosTests
     }
 
     [Fact]
+    public void RegresosSeguidosTomanCadaUnoSuFolio()
+    {
+        Folios("0000400");
+        Articulo("TRA6", "TA1", 0, 0);
+        string suc = Sucursal();
+        for (int i = 0; i < 2; i++)
+        {
+            string refMov = (string)Genera("EALM", "TA1", "TA1", "TRA6", 1, 7)["REF_MOV"];
+            Assert.Equal(suc + "RMER000040" + i, refMov);
+            // el renglón apunta al encabezado de su propio regreso
+            Assert.Equal(suc + "EALM000040" + i + " 1", BaseDatos.Valor("SELECT CONCAT_WS(' ',g.FOL_GRL,g.NUM_MOV=r.NUM_MOV) FROM tblGralAlmacen g JOIN tblRenAlmacen r ON r.REF_MOV=g.REF_MOV AND r.FOL_GRL=g.FOL_GRL WHERE g.REF_MOV='" + refMov + "'"));
+        }
+    }
+
+    [Fact]
     public void PaqueteDependienteMueveSusComponentes()
     {
         Folios("0000500");
@@ -127,5 +142,6 @@ public class TraspasosTests
         Assert.Equal(3m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA5' AND COD_ALM='TA1'"));
         Assert.Equal(0m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA5' AND COD_ALM='TAX'"));
         Assert.Equal(3m, Num("SELECT EXI_ACT FROM tblCatArticulos WHERE COD1_ART='TRA5'"));
+        Assert.Equal("TA1", BaseDatos.Valor("SELECT COD_ALM FROM tblCostos WHERE COD1_ART='TRA5'"));
     }
 }

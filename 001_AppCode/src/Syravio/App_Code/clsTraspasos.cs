@@ -927,6 +927,8 @@ public class clsTraspasos
 
             bMovGeneradoConExito = GrabarGeneralAlmacen(true, sReferenciaMov, ("'" + sFechaHoy + "'"), ("'" + sHoraHoy + "'"), m.COD_ALM, m.ALM_REF, "RMER", "EALM", 1, 1, m.renglones.Count, Convert.ToDecimal(m.SUM_CANT), Convert.ToDecimal(m.COST_TOT), EstatusMovimientoAlmacen.APLICADO, sFol_Gen,
                             "RMER", numdes, numped, "", sVendedor, m.SUC_REF, ref sFolTraspaso, ref sFolioPrincipal, ref sMensajeRegreso);
+
+            RegresaFolioGrl(true, "EALM", ref sMensajeFolio);
             if (bMovGeneradoConExito == true)
             {
                 string sNumMovAlmacen = d.stringValor("SELECT NUM_MOV FROM tblGralAlmacen WHERE FOL_GRL='" + sFol_Gen + "';");
@@ -972,7 +974,7 @@ public class clsTraspasos
                             }
 
                             // se inserta en la capa de costo
-                            GrabarCapaDeCostos(REF_MOV, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'", "EALM", rw.COD1_ART, Convert.ToDecimal(rw.CAN_REN), rw.COD_UND, Convert.ToDecimal(rw.EQV_UND), Convert.ToDecimal(rw.COS_UNI), Convert.ToInt16(1), Convert.ToDecimal(rw.TC_ART), rw.COD_ALM, 0, can_ren, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM);
+                            GrabarCapaDeCostos(REF_MOV, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'", "EALM", rw.COD1_ART, Convert.ToDecimal(rw.CAN_REN), rw.COD_UND, Convert.ToDecimal(rw.EQV_UND), Convert.ToDecimal(rw.COS_UNI), Convert.ToInt16(1), Convert.ToDecimal(rw.TC_ART), almar, 0, can_ren, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM);
                             decimal can_art = Convert.ToDecimal(rw.CAN_REN) * Convert.ToDecimal(rw.EQV_UND);
                             //Actualiza exitencia en articulo y por almacén
                             string sqlArt = "UPDATE tblCatArticulos Set EXI_ACT = EXI_ACT + " + can_art + " WHERE COD1_ART = '" + rw.COD1_ART + "'";
@@ -994,7 +996,7 @@ public class clsTraspasos
                                 opc = true;
                             }
 
-                            AplicarSalidasNET(Convert.ToString(rw.COD_ALM), rw.COD1_ART, opc);
+                            AplicarSalidasNET(almar, rw.COD1_ART, opc);
 
                         }
 
