@@ -17,8 +17,8 @@ public class LandeTecTests
         BaseDatos.Ejecuta(
             "REPLACE INTO tblImpuestos (COD_IMP,POR_IMP,GRAVA_IMP,INTEGRA_IMP,IMPTE_IMP) VALUES (301,8,1,0,0),(302,16,0,1,0.5)",
             "REPLACE INTO tblMonedas (COD_MON,TIP_CAM) VALUES (301,20.5)",
-            "REPLACE INTO tblCatArticulos (COD1_ART,DES1_ART,DES2_ART,COD_IMP,IMP2_ART,COD_MON,COD_EMPRESA,PTO_MAR,REST_PTOS,ART_CAD) " +
-            "VALUES ('LT-A','AGUA 1L','AGUA NATURAL',301,302,301,3,25,1,1)",
+            "REPLACE INTO tblCatArticulos (COD1_ART,DES1_ART,DES2_ART,COD_IMP,IMP2_ART,COD_MON,COD_EMPRESA,PTO_MAR,REST_PTOS,ART_CAD,FEC_UCO) " +
+            "VALUES ('LT-A','AGUA 1L','AGUA NATURAL',301,302,301,3,25,1,1,'2026-11-30')",
             "REPLACE INTO tblUndCosPreArt (COD1_ART,COD_UND,EQV_UND,COD_BARRAS) VALUES ('LT-A','PZA',1,'750100'),('LT-A','CJA',12,'LT-A-CJ')",
             "REPLACE INTO tblCodArticuloExtra (CODART_EXTRA,COD_ART) VALUES ('LT-A-CJ','LT-A'),('LT-A-X','LT-A')");
     }
@@ -56,6 +56,7 @@ public class LandeTecTests
         Assert.Equal(301, a.CodigoDeMoneda);
         Assert.Equal(20.5m, a.TipoDeCambio);
         Assert.Equal(25m, a.MargenDeUtilidad);
+        Assert.Equal(new DateTime(2026, 11, 30), a.FechaDeUltimaCompra);
         Assert.False(a.ArticuloGeneraPuntos);
         Assert.True(a.ArticuloConCaducidadActiva);
         Assert.False(a.EsRecargaDeTiempoAire);

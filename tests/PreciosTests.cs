@@ -84,12 +84,15 @@ public class PreciosTests
     public void PreciosDeFormula()
     {
         Articulo("P4A04", 100, 116, margen: 30, cosPro: 50);
-        BaseDatos.Ejecuta("INSERT INTO tblPrecios (COD1_ART, COD_UND, COD_LISTA, COD_PRECIO, FOR_PRECIO) VALUES ('P4A04', 'PZA', 2, 'P4F04', 'PL*0.9')");
+        BaseDatos.Ejecuta("INSERT INTO tblPrecios (COD1_ART, COD_UND, COD_LISTA, COD_PRECIO, FOR_PRECIO) VALUES ('P4A04', 'PZA', 2, 'P4F04', 'PL*0.9')",
+                          "UPDATE tblCatArticulos SET FEC_UCO='2026-11-30' WHERE COD1_ART='P4A04'");
         var d = new DevuelvePrecios();
         // costo 50 * (1 + 30/100) = 65; con IVA 16 % = 75.4
         Assert.Equal(75.4m, d.CalculaPrecioDeFormula(C, "P4A04", "PZA", "CP*(1+MU/100)"));
         // fechas: 11/01/2026 - 01/01/2026 = 10 días; 100 - 10 = 90; con IVA = 104.4
         Assert.Equal(104.4m, d.CalculaPrecioDeFormula(C, "P4A04", "PZA", "PL-(\"2026-01-11\"-\"2026-01-01\")"));
+        // FUCA: la fecha de última compra 30/11/2026 como fecha OLE, 46356; con IVA = 53772.96
+        Assert.Equal(53772.96m, d.CalculaPrecioDeFormula(C, "P4A04", "PZA", "FUCA"));
         // lista P4F04 con el precio modificado 100: 100 * 0.9 = 90; con IVA = 104.4
         Assert.Equal(104.4m, d.CalcularPrecioDeLista(C, "P4A04", "PZA", "P4F04", 100, 116));
     }
@@ -140,8 +143,9 @@ public class PreciosTests
     {
         Articulo("P4A08", 90, 104.4m, margen: 25);
         BaseDatos.Ejecuta("INSERT INTO tblPrecios (COD1_ART, COD_UND, COD_LISTA, COD_PRECIO, PRE_ART, PRE_IVA) VALUES ('P4A08', 'PZA', 2, 'P4L08', 85, 98.6)");
-        string[,] compras = new string[12, 1];
+        string[,] compras = new string[12, 2];
         compras[0, 0] = "P4A08"; compras[1, 0] = "PZA"; compras[2, 0] = ""; compras[3, 0] = "75"; compras[11, 0] = "0";
+        compras[0, 1] = "P4NOEXISTE"; compras[1, 1] = "PZA"; compras[2, 1] = ""; compras[3, 1] = "50"; compras[11, 1] = "0";
         // nivelación: 75 / (1 - 25/100) = 100; con IVA 16 % = 116; la lista 2 recibe el mismo precio
         ConParametros("ACT_PRECOM=1", () => new ControlPrecios().ActualizarPreciosDesdeRecepcion(C, ref compras));
         Assert.Equal(100m, Convert.ToDecimal(compras[9, 1]));
@@ -149,6 +153,11 @@ public class PreciosTests
         Assert.Equal("2", compras[7, 2]);
         Assert.Equal("P4L08", compras[8, 2]);
         Assert.Equal(116m, Convert.ToDecimal(compras[10, 2]));
+        // el artículo que no está en el catálogo no hereda margen ni precios del renglón anterior
+        Assert.Equal("P4NOEXISTE", compras[0, 3]);
+        Assert.Equal(0m, Convert.ToDecimal(compras[4, 3]));
+        Assert.Equal(0m, Convert.ToDecimal(compras[9, 3]));
+        Assert.Equal(0m, Convert.ToDecimal(compras[10, 3]));
     }
 
     [Fact]

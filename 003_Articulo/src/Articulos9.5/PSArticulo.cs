@@ -89,6 +89,9 @@ namespace LandeTec
                 iCodImpuesto2 = Convert.ToInt32(dtArticulos.Rows[0]["IMP2_ART"].ToString());
                 iCodMoneda = Convert.ToInt32(dtArticulos.Rows[0]["COD_MON"].ToString());
                 cMargenUtil = Convert.ToDecimal(dtArticulos.Rows[0]["PTO_MAR"].ToString());
+                dFechaUltCom = Convert.ToDateTime(dtArticulos.Rows[0]["FEC_UCO"]);
+                dFechaCamPre = Convert.ToDateTime(dtArticulos.Rows[0]["FEC_UCP"]);
+                dFechaAlta = Convert.ToDateTime(dtArticulos.Rows[0]["FEC_ING"]);
                 if (Convert.ToByte(dtArticulos.Rows[0]["REST_PTOS"].ToString()) == 0)
                     bGeneraPuntos = true;
                 else

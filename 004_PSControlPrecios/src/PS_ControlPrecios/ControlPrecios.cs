@@ -61,6 +61,7 @@ namespace PS_ControlPrecios
 
             for (long x = 0; x < lngTabla; x++)
             {
+                dPorGan = 0; dPrecSinImp = 0; dPrecConImp = 0;
                 sCodigo = ArregloComprasPrecios[0, x];
                 sUnidad = ArregloComprasPrecios[1, x];
                 dPrecioUnitario = Convert.ToDecimal(ArregloComprasPrecios[3, x]);
