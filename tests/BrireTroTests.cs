@@ -107,8 +107,12 @@ public class BrireTroTests : IClassFixture<CatalogosSat>
         int filas = 0;
         EnElDialogo(frm =>
         {
-            frm.Controls["txtPalabra"].Text = "leche";
-            ((Button)frm.Controls["btnBuscar"]).PerformClick();
+            // several searches in the dialog, none of them left waiting for the binding's timeout
+            for (int i = 0; i < 8; i++)
+            {
+                frm.Controls["txtPalabra"].Text = i % 2 == 0 ? "queso" : "leche";
+                ((Button)frm.Controls["btnBuscar"]).PerformClick();
+            }
             ListView lista = (ListView)frm.Controls["lvClaves"];
             filas = lista.Items.Count;
             lista.Items[1].Selected = true;
@@ -118,6 +122,9 @@ public class BrireTroTests : IClassFixture<CatalogosSat>
         Assert.Equal(2, filas);
         Assert.Equal("50131703", clave);
         Assert.Equal("Leche en polvo", descripcion);
+        // the caller's later calls on the same thread answer too
+        for (int i = 0; i < 8; i++)
+            Assert.Equal(40, bt.VersionCfdiEnPortal("PS0001", ref mensaje));
     }
 
     [Fact]

@@ -747,6 +747,7 @@ namespace BrireTro
             mensaje = mensaje_;
             if (binario == true)
             {
+                WindowsFormsSynchronizationContext.AutoInstall = false;
                 Interface.frmInicio frm = new Interface.frmInicio();
                 frm.ShowDialog();
                 clave = frm.id;
