@@ -6,6 +6,7 @@ need=""
 command -v mono >/dev/null || need="$need mono-complete"
 command -v mysqld >/dev/null || need="$need mariadb-server"
 command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+command -v isql >/dev/null && [ -f /etc/odbcinst.ini ] && grep -q '^\[MariaDB' /etc/odbcinst.ini || need="$need unixodbc odbc-mariadb"
 if [ -n "$need" ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
@@ -31,3 +32,5 @@ GRANT ALL ON ps.* TO 'ps'@'localhost';
 GRANT ALL ON ps.* TO 'ps'@'127.0.0.1';
 SQL
 mysql -u root ps < db/schema.sql
+# The ODBC data source "ps" (user ps/ps), for connection strings of the form DSN=ps.
+grep -q '^\[ps\]' /etc/odbc.ini 2>/dev/null || printf '[ps]\nDriver=MariaDB Unicode\nServer=127.0.0.1\nPort=3306\nDatabase=ps\nUser=ps\nPassword=ps\n' >> /etc/odbc.ini
