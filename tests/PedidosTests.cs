@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Xml.Linq;
@@ -300,6 +302,48 @@ public class PedidosTests
         JObject r = J(ws.BuscaCliente(Json(new { MAIL_CLI = "sara@correo.mx" })));
         Assert.Equal("0", (string)r["Codigo"]);
         Assert.Equal("PCM", (string)r["DatosCliente"]["COD_CLI"]);
+    }
+
+    [Fact]
+    public void PedidoConUnaPartidaQueNoSeGuardaNoSeGenera()
+    {
+        string antes = BaseDatos.Valor("SELECT COUNT(*) FROM tblGralPedidos");
+        JObject r = J(ws.GeneraPedido(Json(new { Total = 20m, Cliente = new { COD_CLI = "PC1", NOM_CLI = "Ana" }, Articulos = new[] {
+            new { Codigo = "PEDA1", Unidad = "PZA", Cantidad = 1m, Precio = 10m, PrecioArt = 10m },
+            new { Codigo = "PEDA1", Unidad = "PAQUETE DE 12", Cantidad = 1m, Precio = 10m, PrecioArt = 10m } } })));   // unidad más larga que la columna
+        Assert.Equal("1", (string)r["Codigo"]);
+        Assert.Equal(antes, BaseDatos.Valor("SELECT COUNT(*) FROM tblGralPedidos"));
+        Assert.Equal("0", BaseDatos.Valor("SELECT COUNT(*) FROM tblRenPedidos R LEFT JOIN tblGralPedidos P ON P.FOL_PED=R.FOL_PED WHERE P.FOL_PED IS NULL"));
+    }
+
+    // El servicio con la base configurada como DSN de ODBC (connStringMySQL = DSN=ps), en un dominio con esa configuración
+    [Fact]
+    public void ValidarYBuscaClientePorDsn()
+    {
+        Cliente("PCD", "Dora Diaz", "dora@correo.mx");
+        BaseDatos.Ejecuta("UPDATE tblEmpresa SET RFC_EMP='DSN010101AAA' WHERE COD_EMPRESA=1");
+        string config = Path.Combine(Path.GetTempPath(), "PedidosDsn.config");
+        File.WriteAllText(config, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace(BaseDatos.Cadena, "DSN=ps"));
+        AppDomain dominio = AppDomain.CreateDomain("Dsn", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+        try
+        {
+            dominio.DoCallBack(ConsultasPorDsn);
+            Assert.Equal("DSN=ps", (string)dominio.GetData("cadena"));
+            Assert.Equal("DSN010101AAA", (string)J((string)dominio.GetData("Validar"))["DatosEmpresa"]["RFC"]);
+            Assert.Equal("Dora Diaz", (string)J((string)dominio.GetData("BuscaCliente"))["DatosCliente"]["NOM_CLI"]);
+        }
+        finally
+        {
+            AppDomain.Unload(dominio);
+        }
+    }
+
+    static void ConsultasPorDsn()
+    {
+        WS_PedidosPS servicio = new WS_PedidosPS();
+        AppDomain.CurrentDomain.SetData("Validar", servicio.Validar());
+        AppDomain.CurrentDomain.SetData("cadena", clsBaseDatos.cxnBD);
+        AppDomain.CurrentDomain.SetData("BuscaCliente", servicio.BuscaCliente(Json(new { MAIL_CLI = "dora@correo.mx" })));
     }
 
     [Fact]

@@ -27,13 +27,13 @@ public class TraspasosTests
             "UPDATE tblTipoConcepto SET FOL_TIP='" + folio + "',FOL_EXTRA='',AGOTADO=0 WHERE COD_TIP IN ('SALM','EALM')");
     }
 
-    static JObject Genera(string con, string alm, string almRen, string art, decimal can, decimal costo)
+    static JObject Genera(string con, string alm, string almRen, string art, decimal can, decimal costo, string usu = "PISO")
     {
         var m = new Movimientos
         {
             FOL_PEDIDO = "P1", COD_CON = con, COD_ALM = alm, ALM_REF = "TA2", SUC_REF = "", SUM_CANT = can.ToString(), COST_TOT = (can * costo).ToString(),
             renglones = new List<DetalleAlmacen> { new DetalleAlmacen {
-                COD_ALM = almRen, COD1_ART = art, CAN_REN = can.ToString(), COS_UNI = costo.ToString(), ALM_REF = "TA2", COD_USU = "PISO", COD_UND = "PZA",
+                COD_ALM = almRen, COD1_ART = art, CAN_REN = can.ToString(), COS_UNI = costo.ToString(), ALM_REF = "TA2", COD_USU = usu, COD_UND = "PZA",
                 EQV_UND = "1", SUC_REF = "", TC_ART = "1", NUM_LOT = "", FEC_CAD = "1800-01-01", NUM_PEDIM = "", FEC_PEDIM = "1800-01-01" } }
         };
         return JObject.Parse(new WS_Traspasos().GeneraTraspaso(JsonConvert.SerializeObject(m)));
@@ -70,12 +70,13 @@ public class TraspasosTests
     {
         Folios("0000300");
         Articulo("TRA2", "TA1", 2, 4);
-        JObject r = Genera("EALM", "TA1", "TA1", "TRA2", 3, 7);
+        JObject r = Genera("EALM", "TA1", "TA1", "TRA2", 3, 7, "D'ANGELO");
 
         string refMov = (string)r["REF_MOV"];
         Assert.Equal(Sucursal() + "RMER0000300", refMov);
         Assert.Equal("RMER 3", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD_CON,SUM_CAN+0e0) FROM tblGralAlmacen WHERE REF_MOV='" + refMov + "'"));
-        Assert.Equal("TRA2 TA1 3 7", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,COD_ALM,CAN_REN+0e0,COS_UNI+0e0) FROM tblRenAlmacen WHERE REF_MOV='" + refMov + "'"));
+        // el usuario con apostrofo se guarda tal cual en el renglón
+        Assert.Equal("TRA2 TA1 3 7 D'ANGELO", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,COD_ALM,CAN_REN+0e0,COS_UNI+0e0,COD_USU) FROM tblRenAlmacen WHERE REF_MOV='" + refMov + "'"));
         Assert.Equal("EALM TA1 3 7", BaseDatos.Valor("SELECT CONCAT_WS(' ',TIP_MOV,COD_ALM,EXI_ART+0e0,COS_UNI+0e0) FROM tblCostos WHERE REF_MOV='" + refMov + "'"));
         Assert.Equal(5m, Num("SELECT EXI_ACT FROM tblCatArticulos WHERE COD1_ART='TRA2'"));
         Assert.Equal(5m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA2' AND COD_ALM='TA1'"));

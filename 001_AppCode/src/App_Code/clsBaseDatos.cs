@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Data.Odbc;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using MySql.Data.MySqlClient;
 
@@ -121,14 +124,14 @@ public class clsBaseDatos
         }
     }
 
-    public bool ejecuta(string cadena)
+    public bool ejecuta(string cadena, params object[] valores)
     {
         mensaje = cadena;
         bool bReturn = false;
         if (cadena.Length > 0)
         {
-            if (ConfigurationSettings.AppSettings["DataBaseType"].ToString() == "MySQL")
-                bReturn = Guarda(cadena);
+            if (cxnMySQL.ConnectionString != "")
+                bReturn = Guarda(cadena, valores);
             else
             {
                 DbCommand comando = null;
@@ -142,6 +145,7 @@ public class clsBaseDatos
                         break;
                 }
                 comando.CommandText = cadena;
+                Parametros(comando, valores);
                 try
                 {
                     abreConexion();
@@ -162,12 +166,12 @@ public class clsBaseDatos
         return bReturn;
     }
 
-    public DataTable datatableBD(string sentencia)
+    public DataTable datatableBD(string sentencia, params object[] valores)
     {
         DataTable tabla;
         {
-            if (ConfigurationSettings.AppSettings["DataBaseType"].ToString() == "MySQL")
-                tabla = DatosDataTableMysql(sentencia);
+            if (cxnMySQL.ConnectionString != "")
+                tabla = DatosDataTableMysql(sentencia, valores);
             else
             {
                 mensaje = sentencia;
@@ -198,6 +202,7 @@ public class clsBaseDatos
                         comando.Connection = conexionMSSQL;
                         break;
                 }
+                Parametros(comando, valores);
 
                 adapter = fabrica.CreateDataAdapter();
                 adapter.SelectCommand = comando;
@@ -208,11 +213,11 @@ public class clsBaseDatos
         return tabla;
     }
 
-    public string stringValor(string sentencia)
+    public string stringValor(string sentencia, params object[] valores)
     {
         string cadResultado = "";
-        if (ConfigurationSettings.AppSettings["DataBaseType"].ToString() == "MySQL")
-            cadResultado = stringMy(sentencia);
+        if (cxnMySQL.ConnectionString != "")
+            cadResultado = stringMy(sentencia, valores);
         else
         {
             mensaje = sentencia;
@@ -227,6 +232,7 @@ public class clsBaseDatos
                     break;
             }
             comando.CommandText = sentencia;
+            Parametros(comando, valores);
             try
             {
                 abreConexion();
@@ -237,6 +243,7 @@ public class clsBaseDatos
             }
             catch (Exception ex)
             {
+                mensaje = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
                 cadResultado = "";
             }
             finally
@@ -247,9 +254,10 @@ public class clsBaseDatos
         return cadResultado;
     }
 
-    private DataTable DatosDataTableMysql(string sentencia)
+    private DataTable DatosDataTableMysql(string sentencia, object[] valores)
     {
         DataTable dtDatos = new DataTable();
+        mensaje = "";
         try
         {
             using (MySqlConnection conexionMysql = new MySqlConnection(cxnMySQL.ConnectionString))
@@ -265,6 +273,7 @@ public class clsBaseDatos
                 MySqlCommand comandoMysql = new MySqlCommand(sentencia, conexionMysql);
                 comandoMysql.CommandType = System.Data.CommandType.Text;
                 comandoMysql.CommandTimeout = 0;
+                Parametros(comandoMysql, valores);
                 MySqlDataReader drMysql = comandoMysql.ExecuteReader();
                 dtDatos.Load(drMysql);
                 if (conexionMysql.State == System.Data.ConnectionState.Open)
@@ -280,13 +289,15 @@ public class clsBaseDatos
         }
         catch (Exception ex)
         {
+            mensaje = ex.Message + " ------ " + sentencia;
         }
         return dtDatos;
     }
 
-    private string stringMy(string sentencia)
+    private string stringMy(string sentencia, object[] valores)
     {
         string cadReturn = "";
+        mensaje = "";
         try
         {
             using (MySqlConnection conexionMysql = new MySqlConnection(cxnMySQL.ConnectionString))
@@ -302,6 +313,7 @@ public class clsBaseDatos
                 MySqlCommand comandoMysql = new MySqlCommand(sentencia, conexionMysql);
                 comandoMysql.CommandType = System.Data.CommandType.Text;
                 comandoMysql.CommandTimeout = 0;
+                Parametros(comandoMysql, valores);
                 MySqlDataReader drMysql = comandoMysql.ExecuteReader();
                 while (drMysql.Read())
                     cadReturn = drMysql.GetValue(0).ToString();
@@ -318,11 +330,12 @@ public class clsBaseDatos
         }
         catch (Exception ex)
         {
+            mensaje = ex.Message + " ------ " + sentencia;
         }
         return cadReturn;
     }
 
-    private bool Guarda(string sentencia)
+    private bool Guarda(string sentencia, object[] valores)
     {
         bool bReturn = false;
         mensaje = "";
@@ -334,6 +347,7 @@ public class clsBaseDatos
                 using (MySqlCommand comandoMysql = new MySqlCommand(sentencia, conexionMysql))
                 {
                     comandoMysql.CommandType = System.Data.CommandType.Text;
+                    Parametros(comandoMysql, valores);
                     int iAfectadas = comandoMysql.ExecuteNonQuery();
                     bReturn = (iAfectadas > 0);
                 }
@@ -348,5 +362,23 @@ public class clsBaseDatos
             mensaje = ex.Message + " ------ " + sentencia;
         }
         return bReturn;
+    }
+
+    // Los valores del llamador van como parametros @p0, @p1... de la sentencia (por ODBC, como ? en el orden en que aparecen)
+    private static void Parametros(DbCommand comando, object[] valores)
+    {
+        IEnumerable<string> nombres = Enumerable.Range(0, valores.Length).Select(i => "@p" + i);
+        if (comando is OdbcCommand)
+        {
+            nombres = Regex.Matches(comando.CommandText, @"@p\d+").Cast<Match>().Select(m => m.Value).ToList();
+            comando.CommandText = Regex.Replace(comando.CommandText, @"@p\d+", "?");
+        }
+        foreach (string nombre in nombres)
+        {
+            DbParameter parametro = comando.CreateParameter();
+            parametro.ParameterName = nombre;
+            parametro.Value = valores[int.Parse(nombre.Substring(2))] ?? "";
+            comando.Parameters.Add(parametro);
+        }
     }
 }

@@ -157,6 +157,7 @@ class clsRespuestaBusquedaRepartidor
             Mensaje = respuesta.Mensaje;
             Codigo = respuesta.Codigo;
             Folios = respuesta.Folios;
+            Repartidor = respuesta.Repartidor;
         }
     }
     public string Codigo { get; set; }
@@ -342,6 +343,7 @@ class clsFoliosPedidos
             MailCli = folios.MailCli;
             NombreCli = folios.NombreCli;
             CodigoCli = folios.CodigoCli;
+            Partidas = folios.Partidas;
         }
     }
     public string Folio { get; set; }
@@ -393,6 +395,7 @@ class clsFoliosPedidosRepartidor
             NomCliente = folios.NomCliente;
             Direccion = folios.Direccion;
             Total = folios.Total;
+            Partidas = folios.Partidas;
         }
     }
     public string Folio { get; set; }

@@ -938,11 +938,11 @@ public class clsTraspasos
                 {
                     sAlgo = "INSERT INTO tblrenalmacen (NUM_MOV, REF_MOV, COD_ALM, COD1_ART, COS_UNI, ALM_REF, COD_USU, COD_UND, FOL_GRL, CAN_REN, EQV_UND, SUC_REF, TC_ART, NUM_LOT, FEC_CAD, NUM_PEDIM, FEC_PEDIM) VALUES (" + sNumMovAlmacen +
 
-                     ", '" + REF_MOV + "', '" + rw.COD_ALM + "', '" + rw.COD1_ART + "', " + rw.COS_UNI +
+                     ", '" + REF_MOV + "', @p0, @p1, @p2" +
 
-                     ", '" + rw.ALM_REF + "', '" + rw.COD_USU + "', '" + rw.COD_UND + "', '" + sFol_Gen + "', " + rw.CAN_REN + ", " + rw.EQV_UND + ", '" + rw.SUC_REF + "', " + rw.TC_ART + ", '" + rw.NUM_LOT + "', '" + rw.FEC_CAD + "', '" + rw.NUM_PEDIM + "', '" + rw.FEC_PEDIM + "')";
+                     ", @p3, @p4, @p5, '" + sFol_Gen + "', @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13)";
 
-                    if (d.ejecuta(sAlgo))
+                    if (d.ejecuta(sAlgo, rw.COD_ALM, rw.COD1_ART, rw.COS_UNI, rw.ALM_REF, rw.COD_USU, rw.COD_UND, rw.CAN_REN, rw.EQV_UND, rw.SUC_REF, rw.TC_ART, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM))
                     {
                         //ACTUALIZA COSTOS Y  EXISTENCIAS
                         if (m.COD_CON == "EALM")
@@ -952,7 +952,7 @@ public class clsTraspasos
                             string almar = m.COD_ALM;
                             string alm1;
 
-                            if (d.stringValor("SELECT COUNT(*) FROM tblCatAlmacenes WHERE COD_ALM ='" + rw.COD_ALM + "'") == "0")
+                            if (d.stringValor("SELECT COUNT(*) FROM tblCatAlmacenes WHERE COD_ALM =@p0", rw.COD_ALM) == "0")
                             {
                                 alm1 = m.COD_ALM;
                             }
@@ -977,17 +977,17 @@ public class clsTraspasos
                             GrabarCapaDeCostos(REF_MOV, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'", "EALM", rw.COD1_ART, Convert.ToDecimal(rw.CAN_REN), rw.COD_UND, Convert.ToDecimal(rw.EQV_UND), Convert.ToDecimal(rw.COS_UNI), Convert.ToInt16(1), Convert.ToDecimal(rw.TC_ART), almar, 0, can_ren, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM);
                             decimal can_art = Convert.ToDecimal(rw.CAN_REN) * Convert.ToDecimal(rw.EQV_UND);
                             //Actualiza exitencia en articulo y por almacén
-                            string sqlArt = "UPDATE tblCatArticulos Set EXI_ACT = EXI_ACT + " + can_art + " WHERE COD1_ART = '" + rw.COD1_ART + "'";
-                            string sqlWarehouse = "UPDATE tblExiPorAlmacen Set EXI_ALM = EXI_ALM + " + can_art + " WHERE COD1_ART = '" + rw.COD1_ART + "' AND COD_ALM = '" + almar + "'";
+                            string sqlArt = "UPDATE tblCatArticulos Set EXI_ACT = EXI_ACT + " + can_art + " WHERE COD1_ART = @p0";
+                            string sqlWarehouse = "UPDATE tblExiPorAlmacen Set EXI_ALM = EXI_ALM + " + can_art + " WHERE COD1_ART = @p0 AND COD_ALM = @p1";
                             //Se ejecuta actualizacion de tabla
-                            d.ejecuta(sqlArt); //EXISTENCIAS DEL ARTICULO
-                            d.ejecuta(sqlWarehouse); //EXISTENCIAS DEL ARTICULO POR ALMACEN
+                            d.ejecuta(sqlArt, rw.COD1_ART); //EXISTENCIAS DEL ARTICULO
+                            d.ejecuta(sqlWarehouse, rw.COD1_ART, almar); //EXISTENCIAS DEL ARTICULO POR ALMACEN
                             //Se recalcula costo promedio
                             CalCostoPromedioNET(rw.COD1_ART, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'");
 
                             // Aplicando Salidas
 
-                            string sArtCad = d.stringValor("SELECT ART_CAD FROM tblCatArticulos WHERE COD1_ART ='" + rw.COD1_ART + "'");
+                            string sArtCad = d.stringValor("SELECT ART_CAD FROM tblCatArticulos WHERE COD1_ART =@p0", rw.COD1_ART);
                             long can_cad = (sArtCad.Length > 0 && sArtCad != "0") ? 1 : 0;
 
                             bool opc = false;

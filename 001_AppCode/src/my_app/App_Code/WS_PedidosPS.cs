@@ -27,9 +27,9 @@ public class WS_PedidosPS : IWS_PedidosPS
         }
 
         clsBaseDatos d = new clsBaseDatos();
-        string sBusqueda = TextoSql(solicitud.articulo);
-        string sFiltro = " FROM tblCatArticulos WHERE COD1_ART LIKE '%" + sBusqueda + "%' OR DES1_ART LIKE '%" + sBusqueda + "%'";
-        string sTotal = d.stringValor("SELECT COUNT(*)" + sFiltro + ";");
+        string sBusqueda = "%" + solicitud.articulo + "%";
+        string sFiltro = " FROM tblCatArticulos WHERE COD1_ART LIKE @p0 OR DES1_ART LIKE @p0";
+        string sTotal = d.stringValor("SELECT COUNT(*)" + sFiltro + ";", sBusqueda);
         respuesta.TotalArticulosEncontrados = sTotal == "" ? 0 : Convert.ToInt32(sTotal);
         if (respuesta.TotalArticulosEncontrados == 0)
         {
@@ -40,7 +40,7 @@ public class WS_PedidosPS : IWS_PedidosPS
 
         // Solo la pagina pedida: renglones indexInicio a indexFinal (base 0, inclusive)
         int iRenglones = Math.Max(0, solicitud.indexFinal - solicitud.indexInicio + 1);
-        DataTable dtArticulos = d.datatableBD("SELECT COD1_ART,DES1_ART,EXI_ACT,ENTERO,IMAGEN" + sFiltro + " ORDER BY DES1_ART,COD1_ART LIMIT " + solicitud.indexInicio + "," + iRenglones + ";");
+        DataTable dtArticulos = d.datatableBD("SELECT COD1_ART,DES1_ART,EXI_ACT,ENTERO,IMAGEN" + sFiltro + " ORDER BY DES1_ART,COD1_ART LIMIT " + solicitud.indexInicio + "," + iRenglones + ";", sBusqueda);
         foreach (DataRow r in dtArticulos.Rows)
         {
             clsArticulo articulo = new clsArticulo();
@@ -120,7 +120,7 @@ public class WS_PedidosPS : IWS_PedidosPS
         for (int i = 0; i < campos.GetLength(0) && respuesta.DatosCliente == null; i++)
         {
             if (!string.IsNullOrEmpty(campos[i, 1]))
-                respuesta.DatosCliente = ClienteDeBD(d, campos[i, 0] + "='" + TextoSql(campos[i, 1]) + "'");
+                respuesta.DatosCliente = ClienteDeBD(d, campos[i, 0] + "=@p0", campos[i, 1]);
         }
 
         if (respuesta.DatosCliente == null)
@@ -146,7 +146,7 @@ public class WS_PedidosPS : IWS_PedidosPS
         if (GuardaClienteEnBD(d, cliente, ref sMensaje))
         {
             respuesta.Codigo = "0";
-            respuesta.DatosCliente = ClienteDeBD(d, "COD_CLI='" + TextoSql(cliente.COD_CLI) + "'");
+            respuesta.DatosCliente = ClienteDeBD(d, "COD_CLI=@p0", cliente.COD_CLI);
         }
         else
             respuesta.Codigo = "1";
@@ -193,7 +193,7 @@ public class WS_PedidosPS : IWS_PedidosPS
         }
 
         // El cliente nuevo o desconocido se guarda primero
-        if (string.IsNullOrEmpty(pedido.Cliente.COD_CLI) || ClienteDeBD(d, "COD_CLI='" + TextoSql(pedido.Cliente.COD_CLI) + "'") == null)
+        if (string.IsNullOrEmpty(pedido.Cliente.COD_CLI) || ClienteDeBD(d, "COD_CLI=@p0", pedido.Cliente.COD_CLI) == null)
         {
             if (!GuardaClienteEnBD(d, pedido.Cliente, ref sMensaje))
             {
@@ -203,9 +203,9 @@ public class WS_PedidosPS : IWS_PedidosPS
         }
 
         string sFolio = d.stringValor("INSERT INTO tblGralPedidos (FEC_PED,HORA_PED,COD_CLI,COD_REP,COD_STS,TOT_PED,CAM_PED,NOT_PED,FOR_PAG,TIP_PED,REF_PED,TIP_REF) VALUES ('" +
-                                      DateTime.Now.ToString("yyyyMMdd") + "','" + DateTime.Now.ToString("HH:mm:ss") + "','" + TextoSql(pedido.Cliente.COD_CLI) + "','',1," +
-                                      pedido.Total + "," + pedido.CAM_PED + ",'" + TextoSql(pedido.Notas) + "','" + TextoSql(pedido.FormaPago) + "','" + TextoSql(pedido.TipoPedido) +
-                                      "','',0); SELECT LAST_INSERT_ID();");
+                                      DateTime.Now.ToString("yyyyMMdd") + "','" + DateTime.Now.ToString("HH:mm:ss") + "',@p0,'',1," +
+                                      pedido.Total + "," + pedido.CAM_PED + ",@p1,@p2,@p3,'',0); SELECT LAST_INSERT_ID();",
+                                      pedido.Cliente.COD_CLI, pedido.Notas, pedido.FormaPago, pedido.TipoPedido);
         if (sFolio == "" || sFolio == "0")
         {
             respuesta.Mensaje = "No se pudo guardar el pedido";
@@ -215,8 +215,15 @@ public class WS_PedidosPS : IWS_PedidosPS
         for (int i = 0; i < pedido.Articulos.Count; i++)
         {
             clsArticulos a = pedido.Articulos[i];
-            d.ejecuta("INSERT INTO tblRenPedidos (FOL_PED,NUM_REN,COD1_ART,COD_UND,CAN_REN,PRE_UND,PRE_ART) VALUES (" + sFolio + "," + (i + 1) + ",'" +
-                      TextoSql(a.Codigo) + "','" + TextoSql(a.Unidad) + "'," + a.Cantidad + "," + a.Precio + "," + a.PrecioArt + ");");
+            if (!d.ejecuta("INSERT INTO tblRenPedidos (FOL_PED,NUM_REN,COD1_ART,COD_UND,CAN_REN,PRE_UND,PRE_ART) VALUES (" + sFolio + "," + (i + 1) + ",@p0,@p1," +
+                           a.Cantidad + "," + a.Precio + "," + a.PrecioArt + ");", a.Codigo, a.Unidad))
+            {
+                // Sin todas sus partidas el pedido no queda guardado
+                d.ejecuta("DELETE FROM tblRenPedidos WHERE FOL_PED=" + sFolio + ";");
+                d.ejecuta("DELETE FROM tblGralPedidos WHERE FOL_PED=" + sFolio + ";");
+                respuesta.Mensaje = "No se pudo guardar el artículo " + a.Codigo;
+                return JsonConvert.SerializeObject(respuesta);
+            }
         }
 
         respuesta.Codigo = "0";
@@ -260,7 +267,7 @@ public class WS_PedidosPS : IWS_PedidosPS
         {
             DataTable dtPedidos = d.datatableBD("SELECT P.FOL_PED,P.REF_PED,P.COD_STS,E.DES_STS,P.TOT_PED,C.MAIL_CLI,C.NOM_CLI,P.COD_CLI FROM tblGralPedidos P " +
                                                 "LEFT JOIN tblEstatusPedidos E ON E.COD_STS=P.COD_STS LEFT JOIN tblCatClientes C ON C.COD_CLI=P.COD_CLI " +
-                                                "WHERE P.COD_CLI='" + TextoSql(busqueda.CodCliente) + "' ORDER BY P.FOL_PED DESC;");
+                                                "WHERE P.COD_CLI=@p0 ORDER BY P.FOL_PED DESC;", busqueda.CodCliente);
             foreach (DataRow r in dtPedidos.Rows)
             {
                 clsFoliosPedidos folio = new clsFoliosPedidos();
@@ -294,7 +301,7 @@ public class WS_PedidosPS : IWS_PedidosPS
             // Pedidos registrados o en camino asignados al repartidor
             DataTable dtPedidos = d.datatableBD("SELECT P.FOL_PED,P.COD_CLI,C.NOM_CLI,C.CALL_NUM,C.NUM_EXT,C.NUM_INT,C.COL_CLI,C.COP_CLI,P.COD_STS,E.DES_STS,P.TOT_PED FROM tblGralPedidos P " +
                                                 "LEFT JOIN tblEstatusPedidos E ON E.COD_STS=P.COD_STS LEFT JOIN tblCatClientes C ON C.COD_CLI=P.COD_CLI " +
-                                                "WHERE P.COD_REP='" + TextoSql(busqueda.CodRepartidor) + "' AND P.COD_STS IN (1,2) ORDER BY P.FOL_PED;");
+                                                "WHERE P.COD_REP=@p0 AND P.COD_STS IN (1,2) ORDER BY P.FOL_PED;", busqueda.CodRepartidor);
             foreach (DataRow r in dtPedidos.Rows)
             {
                 clsFoliosPedidosRepartidor folio = new clsFoliosPedidosRepartidor();
@@ -321,16 +328,16 @@ public class WS_PedidosPS : IWS_PedidosPS
         clsRespuestaNormal respuesta = new clsRespuestaNormal();
         clsBaseDatos d = new clsBaseDatos();
 
-        if (d.stringValor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED='" + TextoSql(referencia.folio) + "';") == "")
+        if (d.stringValor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED=@p0;", referencia.folio) == "")
         {
             respuesta.Codigo = "1";
             respuesta.Mensaje = "No existe el pedido " + referencia.folio;
             return JsonConvert.SerializeObject(respuesta);
         }
 
-        string sRepartidor = string.IsNullOrEmpty(referencia.CodRepartidor) ? "" : ",COD_REP='" + TextoSql(referencia.CodRepartidor) + "'";
-        d.ejecuta("UPDATE tblGralPedidos SET REF_PED='" + TextoSql(referencia.numeroAutorizado) + "',TIP_REF=" + referencia.Tipo + sRepartidor +
-                  " WHERE FOL_PED='" + TextoSql(referencia.folio) + "';");
+        string sRepartidor = string.IsNullOrEmpty(referencia.CodRepartidor) ? "" : ",COD_REP=@p1";
+        d.ejecuta("UPDATE tblGralPedidos SET REF_PED=@p0,TIP_REF=" + referencia.Tipo + sRepartidor + " WHERE FOL_PED=@p2;",
+                  referencia.numeroAutorizado, referencia.CodRepartidor, referencia.folio);
         respuesta.Codigo = "0";
         respuesta.Mensaje = "Referencia actualizada";
         return JsonConvert.SerializeObject(respuesta);
@@ -343,13 +350,13 @@ public class WS_PedidosPS : IWS_PedidosPS
         clsBaseDatos d = new clsBaseDatos();
 
         respuesta.Codigo = "1";
-        if (d.stringValor("SELECT DES_STS FROM tblEstatusPedidos WHERE COD_STS='" + TextoSql(folio.IdEstatus) + "';") == "")
+        if (d.stringValor("SELECT DES_STS FROM tblEstatusPedidos WHERE COD_STS=@p0;", folio.IdEstatus) == "")
             respuesta.Mensaje = "No existe el estatus " + folio.IdEstatus;
-        else if (d.stringValor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED='" + TextoSql(folio.Folio) + "';") == "")
+        else if (d.stringValor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED=@p0;", folio.Folio) == "")
             respuesta.Mensaje = "No existe el pedido " + folio.Folio;
         else
         {
-            d.ejecuta("UPDATE tblGralPedidos SET COD_STS='" + TextoSql(folio.IdEstatus) + "' WHERE FOL_PED='" + TextoSql(folio.Folio) + "';");
+            d.ejecuta("UPDATE tblGralPedidos SET COD_STS=@p0 WHERE FOL_PED=@p1;", folio.IdEstatus, folio.Folio);
             respuesta.Codigo = "0";
             respuesta.Mensaje = "Estatus actualizado";
         }
@@ -363,7 +370,7 @@ public class WS_PedidosPS : IWS_PedidosPS
         clsBaseDatos d = new clsBaseDatos();
 
         respuesta.Codigo = "1";
-        string sEstatus = d.stringValor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED='" + TextoSql(folio.Folio) + "';");
+        string sEstatus = d.stringValor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED=@p0;", folio.Folio);
         if (sEstatus == "")
             respuesta.Mensaje = "No existe el pedido " + folio.Folio;
         else if (sEstatus == "3")
@@ -372,7 +379,7 @@ public class WS_PedidosPS : IWS_PedidosPS
             respuesta.Mensaje = "El pedido ya está cancelado";
         else
         {
-            d.ejecuta("UPDATE tblGralPedidos SET COD_STS=4 WHERE FOL_PED='" + TextoSql(folio.Folio) + "';");
+            d.ejecuta("UPDATE tblGralPedidos SET COD_STS=4 WHERE FOL_PED=@p0;", folio.Folio);
             respuesta.Codigo = "0";
             respuesta.Mensaje = "Pedido cancelado";
         }
@@ -386,7 +393,7 @@ public class WS_PedidosPS : IWS_PedidosPS
         clsBaseDatos d = new clsBaseDatos();
 
         DataTable dtRepartidor = d.datatableBD("SELECT R.COD_REP,R.NOM_REP,U.COD_USU,U.NOM_USU,U.PAS_USU FROM tblRepartidores R INNER JOIN tblUsuarios U ON U.COD_USU=R.COD_USU " +
-                                               "WHERE R.COD_REP='" + TextoSql(busqueda.CodRepartidor) + "';");
+                                               "WHERE R.COD_REP=@p0;", busqueda.CodRepartidor);
         if (dtRepartidor.Rows.Count == 0 || dtRepartidor.Rows[0]["PAS_USU"].ToString() != busqueda.Password)
         {
             respuesta.Codigo = "1";
@@ -410,7 +417,7 @@ public class WS_PedidosPS : IWS_PedidosPS
         clsRespuestaReferencia respuesta = new clsRespuestaReferencia();
         clsBaseDatos d = new clsBaseDatos();
 
-        DataTable dtPedido = d.datatableBD("SELECT REF_PED FROM tblGralPedidos WHERE FOL_PED='" + TextoSql(FOL_PED) + "';");
+        DataTable dtPedido = d.datatableBD("SELECT REF_PED FROM tblGralPedidos WHERE FOL_PED=@p0;", FOL_PED);
         if (dtPedido.Rows.Count == 0)
         {
             respuesta.Codigo = "1";
@@ -438,16 +445,9 @@ public class WS_PedidosPS : IWS_PedidosPS
     }
 
     // Metodos privados
-    private static string TextoSql(string sValor)
+    private static clsCliente ClienteDeBD(clsBaseDatos d, string sCondicion, string sValor)
     {
-        // Duplica los apostrofes para usar el valor dentro de una cadena SQL
-        if (sValor == null) return sValor;
-        return sValor.Replace("'", "''");
-    }
-
-    private static clsCliente ClienteDeBD(clsBaseDatos d, string sCondicion)
-    {
-        DataTable dtCliente = d.datatableBD("SELECT COD_CLI,NOM_CLI,CALL_NUM,COL_CLI,TEL1_CLI,RFC_CLI,NUM_EXT,NUM_INT,COP_CLI,MAIL_CLI FROM tblCatClientes WHERE " + sCondicion + ";");
+        DataTable dtCliente = d.datatableBD("SELECT COD_CLI,NOM_CLI,CALL_NUM,COL_CLI,TEL1_CLI,RFC_CLI,NUM_EXT,NUM_INT,COP_CLI,MAIL_CLI FROM tblCatClientes WHERE " + sCondicion + ";", sValor);
         if (dtCliente.Rows.Count == 0) return null;
 
         DataRow r = dtCliente.Rows[0];
@@ -475,19 +475,17 @@ public class WS_PedidosPS : IWS_PedidosPS
         }
 
         bool bGuardado;
-        if (!string.IsNullOrEmpty(c.COD_CLI) && ClienteDeBD(d, "COD_CLI='" + TextoSql(c.COD_CLI) + "'") != null)
+        if (!string.IsNullOrEmpty(c.COD_CLI) && ClienteDeBD(d, "COD_CLI=@p0", c.COD_CLI) != null)
         {
-            bGuardado = d.ejecuta("UPDATE tblCatClientes SET NOM_CLI='" + TextoSql(c.NOM_CLI) + "',CALL_NUM='" + TextoSql(c.CALL_NUM) + "',COL_CLI='" + TextoSql(c.COL_CLI) +
-                                  "',TEL1_CLI='" + TextoSql(c.TEL1_CLI) + "',RFC_CLI='" + TextoSql(c.RFC_CLI) + "',NUM_EXT='" + TextoSql(c.NUM_EXT) + "',NUM_INT='" + TextoSql(c.NUM_INT) +
-                                  "',COP_CLI='" + TextoSql(c.COP_CLI) + "',MAIL_CLI='" + TextoSql(c.MAIL_CLI) + "' WHERE COD_CLI='" + TextoSql(c.COD_CLI) + "';");
+            bGuardado = d.ejecuta("UPDATE tblCatClientes SET NOM_CLI=@p0,CALL_NUM=@p1,COL_CLI=@p2,TEL1_CLI=@p3,RFC_CLI=@p4,NUM_EXT=@p5,NUM_INT=@p6,COP_CLI=@p7,MAIL_CLI=@p8 WHERE COD_CLI=@p9;",
+                                  c.NOM_CLI, c.CALL_NUM, c.COL_CLI, c.TEL1_CLI, c.RFC_CLI, c.NUM_EXT, c.NUM_INT, c.COP_CLI, c.MAIL_CLI, c.COD_CLI);
         }
         else
         {
             if (string.IsNullOrEmpty(c.COD_CLI))
                 c.COD_CLI = d.stringValor("SELECT IFNULL(MAX(CAST(COD_CLI AS UNSIGNED)),0)+1 FROM tblCatClientes;");
-            bGuardado = d.ejecuta("INSERT INTO tblCatClientes (COD_CLI,NOM_CLI,CALL_NUM,COL_CLI,TEL1_CLI,RFC_CLI,NUM_EXT,NUM_INT,COP_CLI,MAIL_CLI) VALUES ('" +
-                                  TextoSql(c.COD_CLI) + "','" + TextoSql(c.NOM_CLI) + "','" + TextoSql(c.CALL_NUM) + "','" + TextoSql(c.COL_CLI) + "','" + TextoSql(c.TEL1_CLI) + "','" +
-                                  TextoSql(c.RFC_CLI) + "','" + TextoSql(c.NUM_EXT) + "','" + TextoSql(c.NUM_INT) + "','" + TextoSql(c.COP_CLI) + "','" + TextoSql(c.MAIL_CLI) + "');");
+            bGuardado = d.ejecuta("INSERT INTO tblCatClientes (COD_CLI,NOM_CLI,CALL_NUM,COL_CLI,TEL1_CLI,RFC_CLI,NUM_EXT,NUM_INT,COP_CLI,MAIL_CLI) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9);",
+                                  c.COD_CLI, c.NOM_CLI, c.CALL_NUM, c.COL_CLI, c.TEL1_CLI, c.RFC_CLI, c.NUM_EXT, c.NUM_INT, c.COP_CLI, c.MAIL_CLI);
         }
         sMensaje = bGuardado ? "Cliente guardado" : "No se pudo guardar el cliente " + c.COD_CLI;
         return bGuardado;
