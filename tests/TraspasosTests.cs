@@ -27,13 +27,13 @@ public class TraspasosTests
             "UPDATE tblTipoConcepto SET FOL_TIP='" + folio + "',FOL_EXTRA='',AGOTADO=0 WHERE COD_TIP IN ('SALM','EALM')");
     }
 
-    static JObject Genera(string con, string alm, string almRen, string art, decimal can, decimal costo, string usu = "PISO")
+    static JObject Genera(string con, string alm, string almRen, string art, decimal can, decimal costo, string usu = "PISO", string und = "PZA")
     {
         var m = new Movimientos
         {
             FOL_PEDIDO = "P1", COD_CON = con, COD_ALM = alm, ALM_REF = "TA2", SUC_REF = "", SUM_CANT = can.ToString(), COST_TOT = (can * costo).ToString(),
             renglones = new List<DetalleAlmacen> { new DetalleAlmacen {
-                COD_ALM = almRen, COD1_ART = art, CAN_REN = can.ToString(), COS_UNI = costo.ToString(), ALM_REF = "TA2", COD_USU = usu, COD_UND = "PZA",
+                COD_ALM = almRen, COD1_ART = art, CAN_REN = can.ToString(), COS_UNI = costo.ToString(), ALM_REF = "TA2", COD_USU = usu, COD_UND = und,
                 EQV_UND = "1", SUC_REF = "", TC_ART = "1", NUM_LOT = "", FEC_CAD = "1800-01-01", NUM_PEDIM = "", FEC_PEDIM = "1800-01-01" } }
         };
         return JObject.Parse(new WS_Traspasos().GeneraTraspaso(JsonConvert.SerializeObject(m)));
@@ -106,15 +106,30 @@ public class TraspasosTests
         Folios("0000500");
         Articulo("TRAP", "TA1", 0, 0);
         Articulo("TRA3", "TA1", 10, 3);
+        Articulo("TRA8", "TA1", 10, 1);
         BaseDatos.Ejecuta("INSERT INTO tblEncPaquetes (COD1_PAQ,ES_DEPEND) VALUES ('TRAP',1)",
-                          "INSERT INTO tblRenPaquetes (COD1_PAQ,COD1_ART,CAN_ART,COD_UND) VALUES ('TRAP','TRA3',2,'PZA')");
+                          "INSERT INTO tblRenPaquetes (COD1_PAQ,COD1_ART,CAN_ART,COD_UND) VALUES ('TRAP','TRA3',2,'PZA'),('TRAP','TRA8',1,'PZA')");
         JObject r = Genera("SALM", "TA1", "TA1", "TRAP", 2, 6);
 
-        // 2 paquetes de 2 piezas: salen 4 piezas del componente a su costo de 3.00
-        Assert.Equal(12m, (decimal)r["COS_TOT"]);
-        Assert.Equal("TRA3 4", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD1_ART,CAN_REN+0e0) FROM tblRenAlmacen WHERE REF_MOV='" + (string)r["REF_MOV"] + "'"));
+        // 2 paquetes de 2 piezas de TRA3 y 1 de TRA8: salen 4 piezas de TRA3 a 3.00 y 2 de TRA8 a 1.00
+        Assert.Equal(14m, (decimal)r["COS_TOT"]);
+        Assert.Equal("TRA3 4,TRA8 2", BaseDatos.Valor("SELECT GROUP_CONCAT(CONCAT_WS(' ',COD1_ART,CAN_REN+0e0) ORDER BY COD1_ART) FROM tblRenAlmacen WHERE REF_MOV='" + (string)r["REF_MOV"] + "'"));
         Assert.Equal(6m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA3' AND COD_ALM='TA1'"));
+        Assert.Equal(8m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA8' AND COD_ALM='TA1'"));
         Assert.Equal(0m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRAP' AND COD_ALM='TA1'"));
+    }
+
+    [Fact]
+    public void TraspasoEnCajasSinCapasSaleEnPiezas()
+    {
+        Folios("0000600");
+        Articulo("TRA7", "TA1", 0, 2);
+        BaseDatos.Ejecuta("INSERT INTO tblUndCosPreArt (COD1_ART,COD_UND,EQV_UND,COS_PRO) VALUES ('TRA7','CAJ',12,24)");
+        JObject r = Genera("SALM", "TA1", "TA1", "TRA7", 2, 24, und: "CAJ");
+
+        // 2 cajas de 12 sin capas de costo: el renglón lleva 24 piezas
+        Assert.Equal("PZA 24 1", BaseDatos.Valor("SELECT CONCAT_WS(' ',COD_UND,CAN_REN+0e0,EQV_UND+0e0) FROM tblRenAlmacen WHERE REF_MOV='" + (string)r["REF_MOV"] + "'"));
+        Assert.Equal(-24m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA7' AND COD_ALM='TA1'"));
     }
 
     [Fact]

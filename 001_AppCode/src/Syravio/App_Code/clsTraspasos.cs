@@ -148,7 +148,7 @@ public class clsTraspasos
             //Renglon de entrada si grabo movimiento principal
             if (bMovGeneradoConExito)
             {
-                foreach (DetalleAlmacen g in m.renglones)
+                foreach (DetalleAlmacen g in m.renglones.SelectMany(RenglonesDelTraspaso).ToList())
                 {
                     DataTable rstTemp = new DataTable();
 
@@ -465,7 +465,7 @@ public class clsTraspasos
                                 if (!bGrabarSalidaCapas)
                                 {
                                     iNumPartidaGrid++;
-                                    GrabarRenglonAlmacen(iNumeroDeMovGral, sReferenciaMov, sAlmacenBaseMov, g.ALM_REF, sCod1Art, CantEnUnidadCaptura__, sCodigoUnidadBase, cCosPro * cTipoDeCambioMov, sVendedor, sFol_Gen, 1, g.SUC_REF, cTipoDeCambioMov, "", "18000101", "", DateTime.Now.ToString("yyyyMMdd"));
+                                    GrabarRenglonAlmacen(iNumeroDeMovGral, sReferenciaMov, sAlmacenBaseMov, g.ALM_REF, sCod1Art, cCantidadArt * cCantidadBase, sCodigoUnidadBase, cCosPro * cTipoDeCambioMov, sVendedor, sFol_Gen, 1, g.SUC_REF, cTipoDeCambioMov, "", "18000101", "", DateTime.Now.ToString("yyyyMMdd"));
                                     GrabarCapaDeCostos(sReferenciaMov, sFechaHoy, "SALM", sCod1Art, cCantidadArt * cCantidadBase, sCodigoUnidadBase, 1, 0, iCodMonPrecioLin, cTipoDeCambioMov, sAlmacenBaseMov, 0, cCantidadArt * cCantidadBase, "", "18000101", "", DateTime.Now.ToString("yyyyMMdd"));
                                     dCantVenta = dCantVenta + (cCantidadArt * cCantidadBase);
                                     cCosVenTemporal = 0;
@@ -526,7 +526,7 @@ public class clsTraspasos
                             {
 
                                 iNumPartidaGrid++;
-                                GrabarRenglonAlmacen(iNumeroDeMovGral, sReferenciaMov, sAlmacenBaseMov, g.ALM_REF, sCod1Art, CantEnUnidadCaptura__, sCodigoUnidadBase, costoSA * cTipoDeCambioMov, sVendedor, sFol_Gen, 1, g.SUC_REF, cTipoDeCambioMov, "", "18000101", "", DateTime.Now.ToString("yyyyMMdd"));
+                                GrabarRenglonAlmacen(iNumeroDeMovGral, sReferenciaMov, sAlmacenBaseMov, g.ALM_REF, sCod1Art, cCantidadArt * cCantidadBase, sCodigoUnidadBase, costoSA * cTipoDeCambioMov, sVendedor, sFol_Gen, 1, g.SUC_REF, cTipoDeCambioMov, "", "18000101", "", DateTime.Now.ToString("yyyyMMdd"));
                                 GrabarCapaDeCostos(sReferenciaMov, sFechaHoy, "SALM", sCod1Art, cCantidadArt * cCantidadBase, sCodigoUnidadBase, 1, costoSA, iCodMonPrecioLin, cTipoDeCambioMov, sAlmacenBaseMov, 0, cCantidadArt * cCantidadBase, "", "18000101", "", DateTime.Now.ToString("yyyyMMdd"));
                                 dCantVenta = dCantVenta + (cCantidadArt * cCantidadBase);
                                 cCosVenTemporal = 0;
@@ -1381,6 +1381,20 @@ public class clsTraspasos
             sRet = Folio.Substring(PosicionNumeros);
         }
         return sRet;
+    }
+
+    // Un paquete dependiente sale en sus componentes: un renglón por componente, en su unidad y por la cantidad de paquetes
+    private System.Collections.Generic.IEnumerable<DetalleAlmacen> RenglonesDelTraspaso(DetalleAlmacen g)
+    {
+        if (!ValidarArticulo(g.COD1_ART, PSValidacionDeArticulo.EsPaqueteDependiente))
+            return new[] { g };
+        clsBaseDatos d = new clsBaseDatos();
+        return d.datatableBD("SELECT COD1_ART,CAN_ART,COD_UND FROM tblRenPaquetes WHERE COD1_PAQ=@p0;", g.COD1_ART).Rows.Cast<DataRow>().Select(rw => new DetalleAlmacen
+        {
+            COD_ALM = g.COD_ALM, COD1_ART = rw["COD1_ART"].ToString(), COS_UNI = g.COS_UNI, ALM_REF = g.ALM_REF, COD_USU = g.COD_USU, COD_UND = rw["COD_UND"].ToString(),
+            CAN_REN = (Convert.ToDecimal(rw["CAN_ART"].ToString()) * Convert.ToDecimal(g.CAN_REN)).ToString(), EQV_UND = g.EQV_UND, SUC_REF = g.SUC_REF, TC_ART = g.TC_ART,
+            NUM_LOT = g.NUM_LOT, FEC_CAD = g.FEC_CAD, NUM_PEDIM = g.NUM_PEDIM, FEC_PEDIM = g.FEC_PEDIM
+        });
     }
 
     private bool ValidarArticulo(string CodigoDeArticulo, PSValidacionDeArticulo OpcionDeValidacion, bool MostrarMensajes = false, bool VentanaGrande = false)
