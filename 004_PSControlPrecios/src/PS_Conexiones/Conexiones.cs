@@ -88,10 +88,10 @@ namespace PS_Conexiones
                     functionReturnValue = "System.Data.OleDb";
                     break;
                 case (0x3):
-                    functionReturnValue = "System.Data.SqlClient";
+                    functionReturnValue = "System.Data.Odbc";
                     break;
                 case (0x4):
-                    functionReturnValue = "System.Data.Odbc";
+                    functionReturnValue = "System.Data.SqlClient";
                     break;
             }
             return functionReturnValue;
