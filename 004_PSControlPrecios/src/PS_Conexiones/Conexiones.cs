@@ -44,6 +44,7 @@ namespace PS_Conexiones
                 if (sCadenaDeConexion.StartsWith("DSN="))
                 {
                     conexionMySQL.ConnectionString = sCadenaDeConexion;
+                    cxnMySQL.ConnectionString = "";
                     sTipo = "MySQL";
                 }
                 else
@@ -138,7 +139,7 @@ namespace PS_Conexiones
         }
         private static void cerrarConexion()
         {
-            switch (ConfigurationSettings.AppSettings["DataBaseType"].ToString())
+            switch (sTipo)
             {
                 case ("MySQL"):
                     conexionMySQL.Close();  //cerrar conexion
@@ -160,14 +161,14 @@ namespace PS_Conexiones
 
             if (cadena.Length > 0)
             {
-                if (sTipo == "MySQL")
+                if (sTipo == "MySQL" && cxnMySQL.ConnectionString != "")
                 {
                     functionReturnValue = Guarda(cadena);
                 }
                 else
                 {
                     DbCommand cmdMDB = null;
-                    cmdMDB = conexionMSSQL.CreateCommand();
+                    cmdMDB = sTipo == "MySQL" ? conexionMySQL.CreateCommand() : conexionMSSQL.CreateCommand();
                     cmdMDB.CommandText = cadena;
                     try
                     {
@@ -227,13 +228,13 @@ namespace PS_Conexiones
         {
             String functionReturnValue = "";
 
-            if (sTipo == "MySQL")
+            if (sTipo == "MySQL" && cxnMySQL.ConnectionString != "")
             {
                 functionReturnValue = stringMy(sentencia);
             }
             else
             {
-                DbCommand cmdMDB = conexionMSSQL.CreateCommand();
+                DbCommand cmdMDB = sTipo == "MySQL" ? conexionMySQL.CreateCommand() : conexionMSSQL.CreateCommand();
                 cmdMDB.CommandText = sentencia;
                 try
                 {
