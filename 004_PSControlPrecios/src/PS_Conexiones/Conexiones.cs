@@ -248,6 +248,7 @@ namespace PS_Conexiones
                 catch (Exception ex)
                 {
                     functionReturnValue = "";
+                    sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
                 }
 
                 finally
@@ -291,7 +292,7 @@ namespace PS_Conexiones
                     dbConnection.Dispose();
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia; }
 
             return functionReturnValue;
         }
@@ -335,7 +336,7 @@ namespace PS_Conexiones
                 }
             }
             catch (Exception ex)
-            { }
+            { sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia; }
 
             return functionReturnValue;
         }
@@ -375,6 +376,7 @@ namespace PS_Conexiones
             catch (Exception ex)
             {
                 functionReturnValue = false;
+                sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
             }
 
             return functionReturnValue;
