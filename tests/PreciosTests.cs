@@ -257,4 +257,19 @@ public class PreciosTests
         Assert.Equal(-1m, d.CalculaPrecioDeFormula(C, "P4A16", "PZA", "PL*XX"));
         Assert.Equal(-1m, d.CalcularPrecioDeLista(C, "P4A16", "PZA", "P4F16", 100, 116));
     }
+
+    [Fact]
+    public void PreciosConCadenaDSN()
+    {
+        Articulo("P4A19", 100, 116);
+        BaseDatos.Ejecuta("INSERT INTO tblPrecios (COD1_ART, COD_UND, COD_LISTA, COD_PRECIO, FOR_PRECIO) VALUES ('P4A19', 'PZA', 2, 'P4F19', 'PL*0.9')",
+                          "INSERT INTO tblCatClientes (COD_CLI, NOM_CLI, POR_DES, FEC_ING) VALUES ('P4C19', 'SIN FECHA DE ALTA', 10, '0000-00-00')");
+        var d = new DevuelvePrecios();
+        // la fórmula de la lista se lee por la fuente de datos ODBC: 100 * 0.9 = 90; con IVA 16 % = 104.4
+        Assert.Equal(104.4m, d.CalcularPrecioDeLista("DSN=ps", "P4A19", "PZA", "P4F19", 100, 116));
+        // cliente con la fecha de alta vacía: 100 menos su 10 % = 90; con IVA = 104.4
+        string cliente = "P4C19";
+        Assert.Equal(0, d.DevuelvePrecio("DSN=ps", ref cliente, "P4A19", "PZA", 1));
+        Assert.Equal(104.4m, d.PrecioConImpuestos);
+    }
 }

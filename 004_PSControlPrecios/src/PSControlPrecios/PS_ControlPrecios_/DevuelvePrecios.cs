@@ -1137,7 +1137,7 @@ namespace PS_ControlPrecios
             tablaCliente=Conexiones.DevuelveDataTable(conexionDB, "SELECT POR_DES,SAL_CLI,FEC_ING,FEC_UVEN,FEC_UPAG FROM tblCatClientes WHERE COD_CLI='" + TextoSql(sCodigoDelCliente) + "';" );
             if (tablaCliente.Rows.Count != 0)
             {
-                if ((tablaCliente.Rows[0]["POR_DES"]  != null) || (tablaCliente.Rows[0]["POR_DES"].ToString() != ""))
+                if ((tablaCliente.Rows[0]["POR_DES"]  != null) && (tablaCliente.Rows[0]["POR_DES"].ToString() != ""))
                 {
                     cDescuentoDelCliente = Convert.ToDecimal(tablaCliente.Rows[0]["POR_DES"].ToString());
 
@@ -1168,16 +1168,16 @@ namespace PS_ControlPrecios
                         }
                     }
                 }
-                if (tablaCliente.Rows[0]["SAL_CLI"] != null || tablaCliente.Rows[0]["SAL_CLI"].ToString() != "")  sSaldoClienteParaEvaluador = tablaCliente.Rows[0]["SAL_CLI"].ToString();
+                if (tablaCliente.Rows[0]["SAL_CLI"] != null && tablaCliente.Rows[0]["SAL_CLI"].ToString() != "")  sSaldoClienteParaEvaluador = tablaCliente.Rows[0]["SAL_CLI"].ToString();
 
                 dFechas = 0;
-                if (tablaCliente.Rows[0]["FEC_ING"] != null || tablaCliente.Rows[0]["FEC_ING"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_ING"]).ToOADate();
+                if (tablaCliente.Rows[0]["FEC_ING"] != null && tablaCliente.Rows[0]["FEC_ING"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_ING"]).ToOADate();
                 sFechaAltaParaEvaluador = dFechas.ToString();
                 dFechas = 0;
-                if (tablaCliente.Rows[0]["FEC_UVEN"] != null || tablaCliente.Rows[0]["FEC_UVEN"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UVEN"]).ToOADate();
+                if (tablaCliente.Rows[0]["FEC_UVEN"] != null && tablaCliente.Rows[0]["FEC_UVEN"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UVEN"]).ToOADate();
                 sFechaUltCompraParaEvaluador = dFechas.ToString();
                 dFechas = 0;
-                if (tablaCliente.Rows[0]["FEC_UPAG"] != null || tablaCliente.Rows[0]["FEC_UPAG"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UPAG"]).ToOADate();
+                if (tablaCliente.Rows[0]["FEC_UPAG"] != null && tablaCliente.Rows[0]["FEC_UPAG"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UPAG"]).ToOADate();
                 sFechaUltPagoEvaluador = dFechas.ToString();                
             }            
             tablaCliente.Dispose();
