@@ -259,6 +259,22 @@ public class PreciosTests
     }
 
     [Fact]
+    public void SinOfertasElPrecioDeListaNoEsOferta()
+    {
+        Articulo("P4A17", 100, 116);
+        BaseDatos.Ejecuta("INSERT INTO tblPrecios (COD1_ART, COD_UND, COD_LISTA, COD_PRECIO, PRE_ART, PRE_IVA) VALUES ('P4A17', 'PZA', 2, 'P4L17', 120, 139.2)");
+        var d = new DevuelvePrecios();
+        string cliente = "";
+        // sin aplicar ofertas, lista básica: el precio de lista no es una oferta
+        Assert.Equal(0, d.DevuelvePrecio(C, ref cliente, "P4A17", "PZA", 1));
+        Assert.False(d.ArticuloEstaOfertado);
+        Assert.Equal(116m, d.PrecioConImpuestos);
+        // lista 2: 120, no el precio base como si fuera oferta; con IVA 16 % = 139.2
+        Assert.Equal(0, d.DevuelvePrecio(C, ref cliente, "P4A17", "PZA", 2));
+        Assert.Equal(139.2m, d.PrecioConImpuestos);
+    }
+
+    [Fact]
     public void PreciosConCadenaDSN()
     {
         Articulo("P4A19", 100, 116);

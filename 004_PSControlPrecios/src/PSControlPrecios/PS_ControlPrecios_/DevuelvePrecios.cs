@@ -841,7 +841,7 @@ namespace PS_ControlPrecios
                             }
                         }
                         /////////////////////// Calcula Oferta ///////////////////////////////////////
-                        cPrecioOfertaSinImpuesto = cPrecioListaSinImpuesto;    cPrecioOfertaConImpuesto = cPrecioListaConImpuesto;
+                        cPrecioOfertaSinImpuesto = 0;    cPrecioOfertaConImpuesto = 0;
                         if (AplicarOfertas)
                         {
                                 if (!CalcularPrecioDeOferta(CadenaDeConexion, iManejoDeBD, mValoresPrecios, CodigoDeCliente, sCodigoDeArticulo, CantidadDeArticulo, UnidadSalida,
