@@ -275,6 +275,24 @@ public class PreciosTests
     }
 
     [Fact]
+    public void PreciosConCuotaFijaDeImpuesto()
+    {
+        BaseDatos.Ejecuta("REPLACE INTO tblImpuestos (COD_IMP, DES_IMP, POR_IMP, EN_IMPORTE, IMPTE_IMP) VALUES (405, 'CUOTA 5', 0, 1, 5)");
+        Articulo("P4A18", 100, 121, 416, 405);
+        Oferta("P4O18", "P4A18", "PL*0.5");
+        var d = new DevuelvePrecios();
+        // la oferta también registra la cuota fija del segundo impuesto
+        Assert.True(d.DevuelvePrecioDeOferta(C, "P4A18", "P4O18", ""));
+        Assert.Equal(5m, d.ImpuestoRegistrado2);
+        // lista grabada: 121 menos la cuota 5 = 116; 116 / 1.16 = 100; IVA 16, cuota 5
+        Assert.True(d.DevuelvePrecioDeListaGrabado(C, "P4A18", 1, "PZA", 0));
+        Assert.Equal(100m, d.PrecioSinImpuestos);
+        Assert.Equal(121m, d.PrecioConImpuestos);
+        Assert.Equal(16m, d.ImpuestoRegistrado1);
+        Assert.Equal(5m, d.ImpuestoRegistrado2);
+    }
+
+    [Fact]
     public void PreciosConCadenaDSN()
     {
         Articulo("P4A19", 100, 116);

@@ -261,7 +261,7 @@ namespace PS_ControlPrecios
             Boolean bBanderaOK = false;
 
             bBanderaOK = CalculaPrecios_Impuestos(CadenaDeConexion, CodigoDeArticulo, PrecioFijoConImpuesto, ImpuestoPorImporte, cPorcentajeImpuesto1, cPorcentajeImpuesto2,
-                                                  Impto1Gravable, Impto1Integrado, Impto2Integrado, -1, -1, cEqiv);
+                                                  Impto1Gravable, Impto1Integrado, Impto2Integrado, iCodigoImpuesto1, iCodigoImpuesto2, cEqiv);
             return bBanderaOK;
         }
 
@@ -374,6 +374,7 @@ namespace PS_ControlPrecios
             sDescripcion1Articulo = mArticulo.Descripcion1Articulo;
             cTipoDeCambioArticulo = mArticulo.TipoDeCambio;             iCodigoMonedaArticulo = mArticulo.CodigoDeMoneda;
             cMargenUtilidad = mArticulo.MargenDeUtilidad;
+            iCodigoImpuesto1 = mArticulo.CodigoImpuesto1;               iCodigoImpuesto2 = mArticulo.CodigoImpuesto2;
             cPorcentajeImpuesto1 = mArticulo.PorcentajeImpuesto1;
             cPorcentajeImpuesto2 = mArticulo.PorcentajeImpuesto2;
             bImpuestoGravable = mArticulo.Impuesto1Gravable;
