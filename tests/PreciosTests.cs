@@ -95,6 +95,9 @@ public class PreciosTests
         Assert.Equal(53772.96m, d.CalculaPrecioDeFormula(C, "P4A04", "PZA", "FUCA"));
         // lista P4F04 con el precio modificado 100: 100 * 0.9 = 90; con IVA = 104.4
         Assert.Equal(104.4m, d.CalcularPrecioDeLista(C, "P4A04", "PZA", "P4F04", 100, 116));
+        // con el precio modificado 100.137: 100.137 * 0.9 = 90.1233; la política lo deja en 2 decimales, 90.12; con IVA = 104.5392
+        Assert.Equal(104.5392m, d.CalcularPrecioDeLista(C, "P4A04", "PZA", "P4F04", 100.137m, 116));
+        Assert.Equal(90.12m, d.PrecioSinImpuestos);
     }
 
     [Fact]

@@ -1104,6 +1104,12 @@ namespace PS_ControlPrecios
             PoliticasPrecios mPolitica = new PoliticasPrecios();
             mPolitica.RecalcularPrecioPorParametros(CadenaDeConexion, CodigoDeArticulo, cPrecioSinImpuesto, 
                                                     cPrecioConImpuesto, cImpuestoPorImporte, cExistencia);
+            if (cPrecioDeLista != -1)
+            {
+                cPrecioSinImpuesto = mPolitica.PrecioSinImpuesto;
+                cPrecioConImpuesto = mPolitica.PrecioConImpuesto;
+                cPrecioDeLista = cPrecioConImpuesto;
+            }
             mPolitica = null;
 
 
