@@ -51,6 +51,14 @@ public class Reglas
         p.RecalcularPorParametros(1, false, false, 2, 16, 0, 0, 116m, 0, 1, 0, 0, 0, 0);
         Assert.Equal(100m, p.PrecioSinImpuesto);
         Assert.Equal(116m, p.PrecioConImpuesto);
+        // el precio con impuestos es la base: 116.004 a 2 decimales = 116 -> 100
+        p.RecalcularPorParametros(1, false, false, 2, 16, 0, 0, 116.004m, 0, 1, 0, 0, 0, 0);
+        Assert.Equal(116m, p.PrecioConImpuesto);
+        Assert.Equal(100m, p.PrecioSinImpuesto);
+        // truncado: 116.009 -> 116 -> 100
+        p.RecalcularPorParametros(1, true, false, 2, 16, 0, 0, 116.009m, 0, 1, 0, 0, 0, 0);
+        Assert.Equal(116m, p.PrecioConImpuesto);
+        Assert.Equal(100m, p.PrecioSinImpuesto);
     }
 
     [Fact]

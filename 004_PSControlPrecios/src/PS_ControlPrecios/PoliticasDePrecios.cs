@@ -264,7 +264,7 @@ namespace PS_ControlPrecios
             }
             else
             {
-                cPrecioSinImpuesto = bTruncarPrecio ? PoliticasPrecios.TruncarImporte(cPrecioSinImpuesto, DecimalesParaPrecioBase) : Convert.ToDecimal(cPrecioSinImpuesto.ToString(FormaDeNumero));
+                cPrecioConImpuesto = bTruncarPrecio ? PoliticasPrecios.TruncarImporte(cPrecioConImpuesto, DecimalesParaPrecioBase) : Convert.ToDecimal(cPrecioConImpuesto.ToString(FormaDeNumero));
                 PrecioMasImpuesto = cPrecioConImpuesto - cImpuestoPorImporte;
 
                 if (!Impuesto1EsGravable)
