@@ -95,6 +95,9 @@ public class PreciosTests
         Assert.Equal(53772.96m, d.CalculaPrecioDeFormula(C, "P4A04", "PZA", "FUCA"));
         // lista P4F04 con el precio modificado 100: 100 * 0.9 = 90; con IVA = 104.4
         Assert.Equal(104.4m, d.CalcularPrecioDeLista(C, "P4A04", "PZA", "P4F04", 100, 116));
+        // con el precio modificado 100.137: 100.137 * 0.9 = 90.1233; la política lo deja en 2 decimales, 90.12; con IVA = 104.5392
+        Assert.Equal(104.5392m, d.CalcularPrecioDeLista(C, "P4A04", "PZA", "P4F04", 100.137m, 116));
+        Assert.Equal(90.12m, d.PrecioSinImpuestos);
     }
 
     [Fact]
@@ -256,5 +259,54 @@ public class PreciosTests
         Assert.Equal(104.4m, d.CalculaPrecioDeFormula(C, "P4A16", "PZA", "PL*0.9"));
         Assert.Equal(-1m, d.CalculaPrecioDeFormula(C, "P4A16", "PZA", "PL*XX"));
         Assert.Equal(-1m, d.CalcularPrecioDeLista(C, "P4A16", "PZA", "P4F16", 100, 116));
+    }
+
+    [Fact]
+    public void SinOfertasElPrecioDeListaNoEsOferta()
+    {
+        Articulo("P4A17", 100, 116);
+        BaseDatos.Ejecuta("INSERT INTO tblPrecios (COD1_ART, COD_UND, COD_LISTA, COD_PRECIO, PRE_ART, PRE_IVA) VALUES ('P4A17', 'PZA', 2, 'P4L17', 120, 139.2)");
+        var d = new DevuelvePrecios();
+        string cliente = "";
+        // sin aplicar ofertas, lista básica: el precio de lista no es una oferta
+        Assert.Equal(0, d.DevuelvePrecio(C, ref cliente, "P4A17", "PZA", 1));
+        Assert.False(d.ArticuloEstaOfertado);
+        Assert.Equal(116m, d.PrecioConImpuestos);
+        // lista 2: 120, no el precio base como si fuera oferta; con IVA 16 % = 139.2
+        Assert.Equal(0, d.DevuelvePrecio(C, ref cliente, "P4A17", "PZA", 2));
+        Assert.Equal(139.2m, d.PrecioConImpuestos);
+    }
+
+    [Fact]
+    public void PreciosConCuotaFijaDeImpuesto()
+    {
+        BaseDatos.Ejecuta("REPLACE INTO tblImpuestos (COD_IMP, DES_IMP, POR_IMP, EN_IMPORTE, IMPTE_IMP) VALUES (405, 'CUOTA 5', 0, 1, 5)");
+        Articulo("P4A18", 100, 121, 416, 405);
+        Oferta("P4O18", "P4A18", "PL*0.5");
+        var d = new DevuelvePrecios();
+        // la oferta también registra la cuota fija del segundo impuesto
+        Assert.True(d.DevuelvePrecioDeOferta(C, "P4A18", "P4O18", ""));
+        Assert.Equal(5m, d.ImpuestoRegistrado2);
+        // lista grabada: 121 menos la cuota 5 = 116; 116 / 1.16 = 100; IVA 16, cuota 5
+        Assert.True(d.DevuelvePrecioDeListaGrabado(C, "P4A18", 1, "PZA", 0));
+        Assert.Equal(100m, d.PrecioSinImpuestos);
+        Assert.Equal(121m, d.PrecioConImpuestos);
+        Assert.Equal(16m, d.ImpuestoRegistrado1);
+        Assert.Equal(5m, d.ImpuestoRegistrado2);
+    }
+
+    [Fact]
+    public void PreciosConCadenaDSN()
+    {
+        Articulo("P4A19", 100, 116);
+        BaseDatos.Ejecuta("INSERT INTO tblPrecios (COD1_ART, COD_UND, COD_LISTA, COD_PRECIO, FOR_PRECIO) VALUES ('P4A19', 'PZA', 2, 'P4F19', 'PL*0.9')",
+                          "INSERT INTO tblCatClientes (COD_CLI, NOM_CLI, POR_DES, FEC_ING) VALUES ('P4C19', 'SIN FECHA DE ALTA', 10, '0000-00-00')");
+        var d = new DevuelvePrecios();
+        // la fórmula de la lista se lee por la fuente de datos ODBC: 100 * 0.9 = 90; con IVA 16 % = 104.4
+        Assert.Equal(104.4m, d.CalcularPrecioDeLista("DSN=ps", "P4A19", "PZA", "P4F19", 100, 116));
+        // cliente con la fecha de alta vacía: 100 menos su 10 % = 90; con IVA = 104.4
+        string cliente = "P4C19";
+        Assert.Equal(0, d.DevuelvePrecio("DSN=ps", ref cliente, "P4A19", "PZA", 1));
+        Assert.Equal(104.4m, d.PrecioConImpuestos);
     }
 }

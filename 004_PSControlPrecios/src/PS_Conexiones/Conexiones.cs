@@ -44,6 +44,7 @@ namespace PS_Conexiones
                 if (sCadenaDeConexion.StartsWith("DSN="))
                 {
                     conexionMySQL.ConnectionString = sCadenaDeConexion;
+                    cxnMySQL.ConnectionString = "";
                     sTipo = "MySQL";
                 }
                 else
@@ -88,10 +89,10 @@ namespace PS_Conexiones
                     functionReturnValue = "System.Data.OleDb";
                     break;
                 case (0x3):
-                    functionReturnValue = "System.Data.SqlClient";
+                    functionReturnValue = "System.Data.Odbc";
                     break;
                 case (0x4):
-                    functionReturnValue = "System.Data.Odbc";
+                    functionReturnValue = "System.Data.SqlClient";
                     break;
             }
             return functionReturnValue;
@@ -138,7 +139,7 @@ namespace PS_Conexiones
         }
         private static void cerrarConexion()
         {
-            switch (ConfigurationSettings.AppSettings["DataBaseType"].ToString())
+            switch (sTipo)
             {
                 case ("MySQL"):
                     conexionMySQL.Close();  //cerrar conexion
@@ -160,14 +161,14 @@ namespace PS_Conexiones
 
             if (cadena.Length > 0)
             {
-                if (sTipo == "MySQL")
+                if (sTipo == "MySQL" && cxnMySQL.ConnectionString != "")
                 {
                     functionReturnValue = Guarda(cadena);
                 }
                 else
                 {
                     DbCommand cmdMDB = null;
-                    cmdMDB = conexionMSSQL.CreateCommand();
+                    cmdMDB = sTipo == "MySQL" ? conexionMySQL.CreateCommand() : conexionMSSQL.CreateCommand();
                     cmdMDB.CommandText = cadena;
                     try
                     {
@@ -227,13 +228,13 @@ namespace PS_Conexiones
         {
             String functionReturnValue = "";
 
-            if (sTipo == "MySQL")
+            if (sTipo == "MySQL" && cxnMySQL.ConnectionString != "")
             {
                 functionReturnValue = stringMy(sentencia);
             }
             else
             {
-                DbCommand cmdMDB = conexionMSSQL.CreateCommand();
+                DbCommand cmdMDB = sTipo == "MySQL" ? conexionMySQL.CreateCommand() : conexionMSSQL.CreateCommand();
                 cmdMDB.CommandText = sentencia;
                 try
                 {
@@ -247,6 +248,7 @@ namespace PS_Conexiones
                 catch (Exception ex)
                 {
                     functionReturnValue = "";
+                    sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
                 }
 
                 finally
@@ -290,7 +292,7 @@ namespace PS_Conexiones
                     dbConnection.Dispose();
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia; }
 
             return functionReturnValue;
         }
@@ -334,7 +336,7 @@ namespace PS_Conexiones
                 }
             }
             catch (Exception ex)
-            { }
+            { sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia; }
 
             return functionReturnValue;
         }
@@ -374,6 +376,7 @@ namespace PS_Conexiones
             catch (Exception ex)
             {
                 functionReturnValue = false;
+                sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
             }
 
             return functionReturnValue;

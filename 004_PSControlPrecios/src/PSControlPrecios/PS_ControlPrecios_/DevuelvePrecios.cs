@@ -261,7 +261,7 @@ namespace PS_ControlPrecios
             Boolean bBanderaOK = false;
 
             bBanderaOK = CalculaPrecios_Impuestos(CadenaDeConexion, CodigoDeArticulo, PrecioFijoConImpuesto, ImpuestoPorImporte, cPorcentajeImpuesto1, cPorcentajeImpuesto2,
-                                                  Impto1Gravable, Impto1Integrado, Impto2Integrado, -1, -1, cEqiv);
+                                                  Impto1Gravable, Impto1Integrado, Impto2Integrado, iCodigoImpuesto1, iCodigoImpuesto2, cEqiv);
             return bBanderaOK;
         }
 
@@ -374,6 +374,7 @@ namespace PS_ControlPrecios
             sDescripcion1Articulo = mArticulo.Descripcion1Articulo;
             cTipoDeCambioArticulo = mArticulo.TipoDeCambio;             iCodigoMonedaArticulo = mArticulo.CodigoDeMoneda;
             cMargenUtilidad = mArticulo.MargenDeUtilidad;
+            iCodigoImpuesto1 = mArticulo.CodigoImpuesto1;               iCodigoImpuesto2 = mArticulo.CodigoImpuesto2;
             cPorcentajeImpuesto1 = mArticulo.PorcentajeImpuesto1;
             cPorcentajeImpuesto2 = mArticulo.PorcentajeImpuesto2;
             bImpuestoGravable = mArticulo.Impuesto1Gravable;
@@ -841,7 +842,7 @@ namespace PS_ControlPrecios
                             }
                         }
                         /////////////////////// Calcula Oferta ///////////////////////////////////////
-                        cPrecioOfertaSinImpuesto = cPrecioListaSinImpuesto;    cPrecioOfertaConImpuesto = cPrecioListaConImpuesto;
+                        cPrecioOfertaSinImpuesto = 0;    cPrecioOfertaConImpuesto = 0;
                         if (AplicarOfertas)
                         {
                                 if (!CalcularPrecioDeOferta(CadenaDeConexion, iManejoDeBD, mValoresPrecios, CodigoDeCliente, sCodigoDeArticulo, CantidadDeArticulo, UnidadSalida,
@@ -1103,6 +1104,12 @@ namespace PS_ControlPrecios
             PoliticasPrecios mPolitica = new PoliticasPrecios();
             mPolitica.RecalcularPrecioPorParametros(CadenaDeConexion, CodigoDeArticulo, cPrecioSinImpuesto, 
                                                     cPrecioConImpuesto, cImpuestoPorImporte, cExistencia);
+            if (cPrecioDeLista != -1)
+            {
+                cPrecioSinImpuesto = mPolitica.PrecioSinImpuesto;
+                cPrecioConImpuesto = mPolitica.PrecioConImpuesto;
+                cPrecioDeLista = cPrecioConImpuesto;
+            }
             mPolitica = null;
 
 
@@ -1137,7 +1144,7 @@ namespace PS_ControlPrecios
             tablaCliente=Conexiones.DevuelveDataTable(conexionDB, "SELECT POR_DES,SAL_CLI,FEC_ING,FEC_UVEN,FEC_UPAG FROM tblCatClientes WHERE COD_CLI='" + TextoSql(sCodigoDelCliente) + "';" );
             if (tablaCliente.Rows.Count != 0)
             {
-                if ((tablaCliente.Rows[0]["POR_DES"]  != null) || (tablaCliente.Rows[0]["POR_DES"].ToString() != ""))
+                if ((tablaCliente.Rows[0]["POR_DES"]  != null) && (tablaCliente.Rows[0]["POR_DES"].ToString() != ""))
                 {
                     cDescuentoDelCliente = Convert.ToDecimal(tablaCliente.Rows[0]["POR_DES"].ToString());
 
@@ -1168,16 +1175,16 @@ namespace PS_ControlPrecios
                         }
                     }
                 }
-                if (tablaCliente.Rows[0]["SAL_CLI"] != null || tablaCliente.Rows[0]["SAL_CLI"].ToString() != "")  sSaldoClienteParaEvaluador = tablaCliente.Rows[0]["SAL_CLI"].ToString();
+                if (tablaCliente.Rows[0]["SAL_CLI"] != null && tablaCliente.Rows[0]["SAL_CLI"].ToString() != "")  sSaldoClienteParaEvaluador = tablaCliente.Rows[0]["SAL_CLI"].ToString();
 
                 dFechas = 0;
-                if (tablaCliente.Rows[0]["FEC_ING"] != null || tablaCliente.Rows[0]["FEC_ING"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_ING"]).ToOADate();
+                if (tablaCliente.Rows[0]["FEC_ING"] != null && tablaCliente.Rows[0]["FEC_ING"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_ING"]).ToOADate();
                 sFechaAltaParaEvaluador = dFechas.ToString();
                 dFechas = 0;
-                if (tablaCliente.Rows[0]["FEC_UVEN"] != null || tablaCliente.Rows[0]["FEC_UVEN"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UVEN"]).ToOADate();
+                if (tablaCliente.Rows[0]["FEC_UVEN"] != null && tablaCliente.Rows[0]["FEC_UVEN"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UVEN"]).ToOADate();
                 sFechaUltCompraParaEvaluador = dFechas.ToString();
                 dFechas = 0;
-                if (tablaCliente.Rows[0]["FEC_UPAG"] != null || tablaCliente.Rows[0]["FEC_UPAG"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UPAG"]).ToOADate();
+                if (tablaCliente.Rows[0]["FEC_UPAG"] != null && tablaCliente.Rows[0]["FEC_UPAG"].ToString() != "") dFechas = Convert.ToDateTime(tablaCliente.Rows[0]["FEC_UPAG"]).ToOADate();
                 sFechaUltPagoEvaluador = dFechas.ToString();                
             }            
             tablaCliente.Dispose();
