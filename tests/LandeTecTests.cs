@@ -72,6 +72,17 @@ public class LandeTecTests
         Assert.Equal("PZA", a.UnidadBaseArticulo);
     }
 
+    [Fact]
+    public void DefinicionArticuloConCadenaDSN()
+    {
+        var a = new Articulo();
+        string cod = "LT-A-CJ";
+        Assert.True(a.DefinicionArticulo("DSN=ps", ref cod));
+        Assert.Equal("AGUA 1L", a.Descripcion1Articulo);
+        Assert.Equal("CJA", a.UnidadCodigoArticulo);
+        Assert.Equal(3, v.EmpresaDelArticulo("DSN=ps", "LT-A-CJ"));
+    }
+
     // 19
     [Fact]
     public void ResolucionDeCodigos()

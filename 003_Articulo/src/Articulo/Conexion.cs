@@ -174,7 +174,10 @@ namespace PS_Conexiones
                 else
                 {
                     DbCommand dbCmd = null;
-                    dbCmd = conexionMSSQL.CreateCommand();
+                    if (sTipo == "MySQL")
+                        dbCmd = conexionMySQL.CreateCommand();
+                    else
+                        dbCmd = conexionMSSQL.CreateCommand();
                     dbCmd.CommandText = cadena;
 
                     try
@@ -240,7 +243,11 @@ namespace PS_Conexiones
             }
             else
             {
-                DbCommand objCommand = conexionMSSQL.CreateCommand();
+                DbCommand objCommand = null;
+                if (sTipo == "MySQL")
+                    objCommand = conexionMySQL.CreateCommand();
+                else
+                    objCommand = conexionMSSQL.CreateCommand();
                 objCommand.CommandText = sentencia;
 
                 try
