@@ -16,6 +16,7 @@ namespace PS_Conexiones
         static SqlConnection conexionMSSQL = new SqlConnection();
         static string sTipo = "";
         static string cxnBD = "";
+        static int iRegistros = 0;
         public static string sCadenaDeConexionGlobal = "";
         public static string sMensajeDeError = "";
 
@@ -108,6 +109,7 @@ namespace PS_Conexiones
                 try
                 {
                     bRetValor = ejecuta(sSentencia);
+                    iRegistrosAfectados = iRegistros;
                 }
                 catch (Exception e)
                 {
@@ -164,6 +166,7 @@ namespace PS_Conexiones
         public static bool ejecuta(string cadena)
         {
             bool retorno = false;
+            iRegistros = 0;
 
             if (cadena.Length > 0)
             {
@@ -183,7 +186,7 @@ namespace PS_Conexiones
                     try
                     {
                         abreConexion();
-                        dbCmd.ExecuteNonQuery();
+                        iRegistros = dbCmd.ExecuteNonQuery();
                         retorno = true;
                     }
                     catch (Exception ex)
@@ -375,7 +378,7 @@ namespace PS_Conexiones
                     }
                     MySqlCommand command = new MySqlCommand(sentencia, connRemoto);
                     command.CommandType = CommandType.Text;
-                    command.ExecuteReader();
+                    iRegistros = command.ExecuteReader().RecordsAffected;
 
                     if (connRemoto.State == ConnectionState.Open)
                     {
