@@ -83,6 +83,30 @@ public class LandeTecTests
         Assert.Equal(3, v.EmpresaDelArticulo("DSN=ps", "LT-A-CJ"));
     }
 
+    // LT-C: sus dos códigos de impuesto (309) no tienen renglón en tblImpuestos
+    static void ArticuloSinImpuestos()
+    {
+        BaseDatos.Ejecuta(
+            "DELETE FROM tblImpuestos WHERE COD_IMP=309",
+            "REPLACE INTO tblCatArticulos (COD1_ART,DES1_ART,COD_IMP,IMP2_ART) VALUES ('LT-C','JUGO 1L',309,309)");
+    }
+
+    [Fact]
+    public void DosArticulosDefinidosALaVezConservanCadaUnoSusDatos()
+    {
+        ArticuloSinImpuestos();
+        var a = new Articulo();
+        var c = new Articulo();
+        string codA = "LT-A", codC = "LT-C";
+        Assert.True(a.DefinicionArticulo(C, ref codA));
+        Assert.True(c.DefinicionArticulo(C, ref codC));
+        Assert.Equal("LT-A", a.CodigoPrincipalArticulo);
+        Assert.Equal("AGUA 1L", a.Descripcion1Articulo);
+        Assert.Equal(301, a.CodigoImpuesto1);
+        Assert.Equal(8m, a.PorcentajeImpuesto1);
+        Assert.Equal("JUGO 1L", c.Descripcion1Articulo);
+    }
+
     // 19
     [Fact]
     public void ResolucionDeCodigos()

@@ -10,31 +10,31 @@ namespace LandeTec
 
     public class Articulo
     {
-        internal static bool bEsTiempoAire = false;
-        internal static bool bImp1Gravable = false;
-        internal static bool bImp1Integrado = false;
-        internal static bool bImp2Integrado = false;
-        internal static bool bGeneraPuntos = false;
-        internal static bool bArtCaduca = false;
-        internal static int iCodImpuesto1 = 0;
-        internal static int iCodImpuesto2 = 0;
-        internal static int iCodMoneda = 0;
-        internal static decimal cMargenUtil = 0;
-        internal static decimal cPorImpuesto1 = 0;
-        internal static decimal cPorImpuesto2 = 0;
-        internal static decimal cTipoCambio = 0;
-        internal static decimal cEquiv = 0;
-        internal static string sCodigoArtic = "";
-        internal static string sDescripcion1 = "";
-        internal static string sDescripcion2 = "";
-        internal static string sUnidadBaseArt = "";
-        internal static string sUnidadPorCodigo = "";
-        internal static string sMensajeDevuelto = "";
-        internal static DateTime dFechaUltCom = new DateTime();
-        internal static DateTime dFechaAlta = new DateTime();
-        internal static DateTime dFechaCamPre = new DateTime();
-        internal static decimal cCuotaBaseImpuesto1 = 0;
-        internal static decimal cCuotaBaseImpuesto2 = 0;
+        internal bool bEsTiempoAire = false;
+        internal bool bImp1Gravable = false;
+        internal bool bImp1Integrado = false;
+        internal bool bImp2Integrado = false;
+        internal bool bGeneraPuntos = false;
+        internal bool bArtCaduca = false;
+        internal int iCodImpuesto1 = 0;
+        internal int iCodImpuesto2 = 0;
+        internal int iCodMoneda = 0;
+        internal decimal cMargenUtil = 0;
+        internal decimal cPorImpuesto1 = 0;
+        internal decimal cPorImpuesto2 = 0;
+        internal decimal cTipoCambio = 0;
+        internal decimal cEquiv = 0;
+        internal string sCodigoArtic = "";
+        internal string sDescripcion1 = "";
+        internal string sDescripcion2 = "";
+        internal string sUnidadBaseArt = "";
+        internal string sUnidadPorCodigo = "";
+        internal string sMensajeDevuelto = "";
+        internal DateTime dFechaUltCom = new DateTime();
+        internal DateTime dFechaAlta = new DateTime();
+        internal DateTime dFechaCamPre = new DateTime();
+        internal decimal cCuotaBaseImpuesto1 = 0;
+        internal decimal cCuotaBaseImpuesto2 = 0;
         public string MensajeDevuelto { get { return sMensajeDevuelto; } }
         public bool Impuesto1Gravable { get { return bImp1Gravable; } }
         public bool Impuesto1Integrado { get { return bImp1Integrado; } }
