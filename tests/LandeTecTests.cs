@@ -107,6 +107,25 @@ public class LandeTecTests
         Assert.Equal("JUGO 1L", c.Descripcion1Articulo);
     }
 
+    [Fact]
+    public void ImpuestoSinRenglonNoConservaElDelArticuloAnterior()
+    {
+        ArticuloSinImpuestos();
+        var a = new Articulo();
+        string cod = "LT-A";
+        Assert.True(a.DefinicionArticulo(C, ref cod));
+        cod = "LT-C";
+        Assert.True(a.DefinicionArticulo(C, ref cod));
+        Assert.Equal(309, a.CodigoImpuesto1);
+        Assert.Equal(0m, a.PorcentajeImpuesto1);
+        Assert.False(a.Impuesto1Gravable);
+        Assert.False(a.Impuesto1Integrado);
+        Assert.Equal(0m, a.CuotaBaseImpuesto1);
+        Assert.Equal(0m, a.PorcentajeImpuesto2);
+        Assert.False(a.Impuesto2Integrado);
+        Assert.Equal(0m, a.CuotaBaseImpuesto2);
+    }
+
     // 19
     [Fact]
     public void ResolucionDeCodigos()

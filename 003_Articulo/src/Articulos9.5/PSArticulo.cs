@@ -127,6 +127,13 @@ namespace LandeTec
                     bImp1Integrado = false;
                 cCuotaBaseImpuesto1 = Convert.ToDecimal(dtArticulos.Rows[0]["IMPTE_IMP"].ToString());
             }
+            else
+            {
+                cPorImpuesto1 = 0;
+                bImp1Gravable = false;
+                bImp1Integrado = false;
+                cCuotaBaseImpuesto1 = 0;
+            }
             dtArticulos.Clear();
 
             dtArticulos = Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT POR_IMP,INTEGRA_IMP, EN_IMPORTE, IMPTE_IMP FROM tblImpuestos WHERE COD_IMP=" + iCodImpuesto2 + ";");
@@ -138,6 +145,12 @@ namespace LandeTec
                 else
                     bImp2Integrado = false;
                 cCuotaBaseImpuesto2 = Convert.ToDecimal(dtArticulos.Rows[0]["IMPTE_IMP"].ToString());
+            }
+            else
+            {
+                cPorImpuesto2 = 0;
+                bImp2Integrado = false;
+                cCuotaBaseImpuesto2 = 0;
             }
             dtArticulos.Clear();
             if (iCodMoneda == 0) iCodMoneda = 1;
