@@ -368,7 +368,7 @@ public class clsBaseDatos
     private static void Parametros(DbCommand comando, object[] valores)
     {
         IEnumerable<string> nombres = Enumerable.Range(0, valores.Length).Select(i => "@p" + i);
-        if (comando is OdbcCommand)
+        if (comando is OdbcCommand && valores.Length > 0)
         {
             nombres = Regex.Matches(comando.CommandText, @"@p\d+").Cast<Match>().Select(m => m.Value).ToList();
             comando.CommandText = Regex.Replace(comando.CommandText, @"@p\d+", "?");
