@@ -265,6 +265,7 @@ namespace PS_Conexiones
                 catch (Exception e)
                 {
                     retorno = "";
+                    sMensajeDeError = e.Message + " --- " + e.InnerException + " --- " + sentencia;
                 }
                 finally
                 {
@@ -309,9 +310,9 @@ namespace PS_Conexiones
                     connRemoto.Dispose();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
             }
             return dtResults;
         }
@@ -353,9 +354,9 @@ namespace PS_Conexiones
                     connRemoto.Dispose();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
             }
             return sRetorno;
         }
@@ -392,9 +393,10 @@ namespace PS_Conexiones
                 }
                 ok = true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 ok = false;
+                sMensajeDeError = ex.Message + " --- " + ex.InnerException + " --- " + sentencia;
             }
             return ok;
         }
