@@ -49,6 +49,7 @@ public class PreciosTests
         Assert.Equal(72m, d.PrecioSinImpuestos);
         Assert.Equal(83.52m, d.PrecioConImpuestos);
         Assert.Equal(28m, Math.Round(d.DescuentoAplicadoAlPrecio, 4));   // (116 - 83.52) / 116 = 28 %
+        Assert.Equal(10m, d.DescuentoDelCliente);
     }
 
     [Fact]

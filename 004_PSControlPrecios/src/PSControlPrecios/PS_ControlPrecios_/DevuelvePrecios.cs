@@ -886,7 +886,7 @@ namespace PS_ControlPrecios
                                 // No se aplico ninguna oferta ni grupo de precios volumen
                                 cPrecioListaSinImpuesto = cPrecioArticuloSinImpuesto;
                                 cPrecioListaConImpuesto = cPrecioArticuloConImpuesto;
-                                cDescuentoDelCliente = 0;
+                                cDescuentoDelCliente = cTotalDescuento;
                                 bArticuloEstaOfertado = false;
                                 sCodigoOferta = "";
                             }
