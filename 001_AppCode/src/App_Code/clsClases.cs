@@ -414,11 +414,11 @@ class clsRepartidor
     {
         if (json != "")
         {
-            clsRepartidor reoartidor = JsonConvert.DeserializeObject<clsRepartidor>(json);
-            CodigoUsuario = reoartidor.CodigoUsuario;
-            NombreUsuario = reoartidor.NombreUsuario;
-            CodigoRepartidor = reoartidor.CodigoRepartidor;
-            NombreRepartidor = reoartidor.NombreRepartidor;
+            clsRepartidor repartidor = JsonConvert.DeserializeObject<clsRepartidor>(json);
+            CodigoUsuario = repartidor.CodigoUsuario;
+            NombreUsuario = repartidor.NombreUsuario;
+            CodigoRepartidor = repartidor.CodigoRepartidor;
+            NombreRepartidor = repartidor.NombreRepartidor;
         }
     }
     public string CodigoUsuario { get; set; }

@@ -109,7 +109,7 @@ public class clsTraspasos
         mensaje = "";
 
         clsBaseDatos d = new clsBaseDatos();
-        string sAlgo = "";
+        string sSentencia = "";
         Decimal dCostoTotal = 0;
         Decimal dCantVenta = 0;
         string sFol_Gen = "";
@@ -121,7 +121,7 @@ public class clsTraspasos
         string sMensajeRegreso = "";
         string sFechaHoy = "";
         string sHoraHoy = "";
-        string numdes = "";
+        string sFechaRegistro = "";
         string numped = "";
 
 
@@ -131,7 +131,7 @@ public class clsTraspasos
         //--------------------
         bool bMovGeneradoConExito = false;
 
-        numdes = (DateTime.Now.ToString("yyyyMMdd"));
+        sFechaRegistro = (DateTime.Now.ToString("yyyyMMdd"));
         numped = m.FOL_PEDIDO;
 
         if (m.COD_CON == "SALM")
@@ -142,7 +142,7 @@ public class clsTraspasos
             //Movimiento Almacen
             sFol_Gen = RegresaFolioGrl(false, "SALM", ref sMensajeFolio);
             bMovGeneradoConExito = GrabarGeneralAlmacen(false, sReferenciaMov, ("'" + sFechaHoy + "'"), ("'" + sHoraHoy + "'"), m.COD_ALM, m.ALM_REF, "TALM", "SALM", 1, 1, m.renglones.Count, 0, 0, EstatusMovimientoAlmacen.APLICADO, sFol_Gen,
-                            "TALM", numdes, numped, "", sVendedor, m.SUC_REF, ref sFolTraspaso, ref sFolioPrincipal, ref sMensajeRegreso);
+                            "TALM", sFechaRegistro, numped, "", sVendedor, m.SUC_REF, ref sFolTraspaso, ref sFolioPrincipal, ref sMensajeRegreso);
 
             RegresaFolioGrl(true, "SALM", ref sMensajeFolio);
             //Renglon de entrada si grabo movimiento principal
@@ -263,9 +263,9 @@ public class clsTraspasos
 
 
                     //Obtengo cantidad capturada en etiqueta o Grid
-                    Decimal CantEnUnidadCaptura__;
+                    Decimal CantEnUnidadCaptura;
                     string Cod1ArtEnCaptura;
-                    CantEnUnidadCaptura__ = Convert.ToDecimal(g.CAN_REN);
+                    CantEnUnidadCaptura = Convert.ToDecimal(g.CAN_REN);
                     Cod1ArtEnCaptura = g.COD1_ART;
 
                     bool bGuardarDescripcion = false;
@@ -296,7 +296,7 @@ public class clsTraspasos
                     {
                         sCod1Art = Cod1ArtEnCaptura;
                         cEquivalenciaPaquete = 1;
-                        cCantidadArt = CantEnUnidadCaptura__;
+                        cCantidadArt = CantEnUnidadCaptura;
                         sCodigoUnidad = sUnidadCaptura;
                         bEsPaquetePromo = true;
                     }
@@ -309,7 +309,7 @@ public class clsTraspasos
                         {
                             sCod1Art = rw["COD1_ART"].ToString();
                             cEquivalenciaPaquete = Convert.ToDecimal(rw["CAN_ART"].ToString());
-                            cCantidadArt = Convert.ToDecimal(rw["CAN_ART"].ToString()) * CantEnUnidadCaptura__;
+                            cCantidadArt = Convert.ToDecimal(rw["CAN_ART"].ToString()) * CantEnUnidadCaptura;
                             sCodigoUnidad = rw["COD_UND"].ToString();
 
                         }
@@ -322,7 +322,7 @@ public class clsTraspasos
                         sCod1Art = SegmentableDelArticulo(Cod1ArtEnCaptura);
 
                         cEquivalenciaPaquete = 1;
-                        cCantidadArt = CantEnUnidadCaptura__;
+                        cCantidadArt = CantEnUnidadCaptura;
                         sCodigoUnidad = sUnidadCaptura;
 
                     }
@@ -330,7 +330,7 @@ public class clsTraspasos
                     {
                         sCod1Art = Cod1ArtEnCaptura;
                         cEquivalenciaPaquete = 1;
-                        cCantidadArt = CantEnUnidadCaptura__;
+                        cCantidadArt = CantEnUnidadCaptura;
                         sCodigoUnidad = sUnidadCaptura;
                     }
 
@@ -630,25 +630,25 @@ public class clsTraspasos
 
                         if (cSal_PEPS < cCantidadArt * cCantidadBase)
                         {
-                            CantEnUnidadCaptura__ = (cCantidadArt * cCantidadBase) - cSal_PEPS;
-                            det_des = Math.Round(CantEnUnidadCaptura__ * (cPrecio - cImporteRenglon) * (cPorcentajeImp / 100), 4);
+                            CantEnUnidadCaptura = (cCantidadArt * cCantidadBase) - cSal_PEPS;
+                            det_des = Math.Round(CantEnUnidadCaptura * (cPrecio - cImporteRenglon) * (cPorcentajeImp / 100), 4);
                             if ((iGravaImp == 0) || (cPorcentajeImp2 == 0))
                             {
-                                det_desimp = Math.Round(CantEnUnidadCaptura__ * (cPrecio - cImporteRenglon) * (cPorcentajeImp2 / 100), 4);
+                                det_desimp = Math.Round(CantEnUnidadCaptura * (cPrecio - cImporteRenglon) * (cPorcentajeImp2 / 100), 4);
 
                             }
                             else
                             {
-                                det_desimp = Math.Round(((CantEnUnidadCaptura__ * (cPrecio - cImporteRenglon)) + det_des) * (cPorcentajeImp2 / 100), 4);
+                                det_desimp = Math.Round(((CantEnUnidadCaptura * (cPrecio - cImporteRenglon)) + det_des) * (cPorcentajeImp2 / 100), 4);
                             }
 
                             if ((cDescuento > 0) || (cprov > 0))
                             {
-                                cNetoLinea = cPrecioPieza * CantEnUnidadCaptura__;
-                                cCosVen = cPrecioPieza * CantEnUnidadCaptura__;
+                                cNetoLinea = cPrecioPieza * CantEnUnidadCaptura;
+                                cCosVen = cPrecioPieza * CantEnUnidadCaptura;
                                 if (cCosVen != 0)
                                 {
-                                    cCosVen = 100 - (cPrecio * CantEnUnidadCaptura__ * 100 / cCosVen);
+                                    cCosVen = 100 - (cPrecio * CantEnUnidadCaptura * 100 / cCosVen);
                                 }
                                 else
                                 {
@@ -661,7 +661,7 @@ public class clsTraspasos
                             }
                             else
                             {
-                                cNetoLinea = cPrecio * CantEnUnidadCaptura__;
+                                cNetoLinea = cPrecio * CantEnUnidadCaptura;
                                 cCosVen = 0;
                             }
                             cNetoLinea = Math.Round(cNetoLinea, 2);
@@ -695,7 +695,7 @@ public class clsTraspasos
                                 }
 
 
-                                d.ejecuta("INSERT INTO tblPedimentosVtas (FOLIO, TIPO, FECHA, ADUANA, COD1_ART, CANT, PEDIMENTO, NUM_MOV) VALUES ('" + sReferenciaMov + "','NVEN'," + fecha_pedimento_venta + ",'" + num_pedimento_capa + "','" + Cod1ArtEnCaptura + "'," + CantEnUnidadCaptura__ + ",'" + pedimento_venta + "'," + numreng + ");");
+                                d.ejecuta("INSERT INTO tblPedimentosVtas (FOLIO, TIPO, FECHA, ADUANA, COD1_ART, CANT, PEDIMENTO, NUM_MOV) VALUES ('" + sReferenciaMov + "','NVEN'," + fecha_pedimento_venta + ",'" + num_pedimento_capa + "','" + Cod1ArtEnCaptura + "'," + CantEnUnidadCaptura + ",'" + pedimento_venta + "'," + numreng + ");");
                             }
 
                             numreng++;
@@ -787,8 +787,7 @@ public class clsTraspasos
                                 {
                                     cSsql = "SELECT COUNT(*) FROM tblRenVentas WHERE REF_DOC='" + sReferenciaMov + "' AND COD1_ART='" + Cod1ArtEnCaptura + "' AND COD_UND='" + sUnidadCaptura + "' AND PCIO_VEN=" + cPrecio + " AND COS_VEN=" + (cCosPro * cEquivalenciaPaquete) + " ;";
 
-                                    string cupee = d.stringValor(cSsql);
-                                    if (cupee == "0")
+                                    if (d.stringValor(cSsql) == "0")
                                     {
                                         if (pedimento_venta.Length > 0)
                                         {
@@ -823,15 +822,15 @@ public class clsTraspasos
                         }
                         else
                         {
-                            det_des = Math.Round(CantEnUnidadCaptura__ * (cPrecio - cImporteRenglon) * (cPorcentajeImp / 100), 4);
+                            det_des = Math.Round(CantEnUnidadCaptura * (cPrecio - cImporteRenglon) * (cPorcentajeImp / 100), 4);
                             if ((iGravaImp == 0) || (cPorcentajeImp2 == 0))
                             {
-                                det_desimp = Math.Round(CantEnUnidadCaptura__ * (cPrecio - cImporteRenglon) * (cPorcentajeImp2 / 100), 4);
+                                det_desimp = Math.Round(CantEnUnidadCaptura * (cPrecio - cImporteRenglon) * (cPorcentajeImp2 / 100), 4);
 
                             }
                             else
                             {
-                                det_desimp = Math.Round(((CantEnUnidadCaptura__ * (cPrecio - cImporteRenglon)) + det_des) * (cPorcentajeImp2 / 100), 4);
+                                det_desimp = Math.Round(((CantEnUnidadCaptura * (cPrecio - cImporteRenglon)) + det_des) * (cPorcentajeImp2 / 100), 4);
                             }
 
                             if ((cDescuento > 0) || (cprov > 0))
@@ -926,7 +925,7 @@ public class clsTraspasos
             sFol_Gen = RegresaFolioGrl(false, "EALM", ref sMensajeFolio);
 
             bMovGeneradoConExito = GrabarGeneralAlmacen(true, sReferenciaMov, ("'" + sFechaHoy + "'"), ("'" + sHoraHoy + "'"), m.COD_ALM, m.ALM_REF, "RMER", "EALM", 1, 1, m.renglones.Count, Convert.ToDecimal(m.SUM_CANT), Convert.ToDecimal(m.COST_TOT), EstatusMovimientoAlmacen.APLICADO, sFol_Gen,
-                            "RMER", numdes, numped, "", sVendedor, m.SUC_REF, ref sFolTraspaso, ref sFolioPrincipal, ref sMensajeRegreso);
+                            "RMER", sFechaRegistro, numped, "", sVendedor, m.SUC_REF, ref sFolTraspaso, ref sFolioPrincipal, ref sMensajeRegreso);
 
             RegresaFolioGrl(true, "EALM", ref sMensajeFolio);
             if (bMovGeneradoConExito == true)
@@ -936,13 +935,13 @@ public class clsTraspasos
                 //Renglon de entrada si grabo movimiento principal
                 foreach (DetalleAlmacen rw in m.renglones)
                 {
-                    sAlgo = "INSERT INTO tblrenalmacen (NUM_MOV, REF_MOV, COD_ALM, COD1_ART, COS_UNI, ALM_REF, COD_USU, COD_UND, FOL_GRL, CAN_REN, EQV_UND, SUC_REF, TC_ART, NUM_LOT, FEC_CAD, NUM_PEDIM, FEC_PEDIM) VALUES (" + sNumMovAlmacen +
+                    sSentencia = "INSERT INTO tblrenalmacen (NUM_MOV, REF_MOV, COD_ALM, COD1_ART, COS_UNI, ALM_REF, COD_USU, COD_UND, FOL_GRL, CAN_REN, EQV_UND, SUC_REF, TC_ART, NUM_LOT, FEC_CAD, NUM_PEDIM, FEC_PEDIM) VALUES (" + sNumMovAlmacen +
 
                      ", '" + REF_MOV + "', @p0, @p1, @p2" +
 
                      ", @p3, @p4, @p5, '" + sFol_Gen + "', @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13)";
 
-                    if (d.ejecuta(sAlgo, rw.COD_ALM, rw.COD1_ART, rw.COS_UNI, rw.ALM_REF, rw.COD_USU, rw.COD_UND, rw.CAN_REN, rw.EQV_UND, rw.SUC_REF, rw.TC_ART, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM))
+                    if (d.ejecuta(sSentencia, rw.COD_ALM, rw.COD1_ART, rw.COS_UNI, rw.ALM_REF, rw.COD_USU, rw.COD_UND, rw.CAN_REN, rw.EQV_UND, rw.SUC_REF, rw.TC_ART, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM))
                     {
                         //ACTUALIZA COSTOS Y  EXISTENCIAS
                         if (m.COD_CON == "EALM")
@@ -974,7 +973,7 @@ public class clsTraspasos
                             }
 
                             // se inserta en la capa de costo
-                            GrabarCapaDeCostos(REF_MOV, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'", "EALM", rw.COD1_ART, Convert.ToDecimal(rw.CAN_REN), rw.COD_UND, Convert.ToDecimal(rw.EQV_UND), Convert.ToDecimal(rw.COS_UNI), Convert.ToInt16(1), Convert.ToDecimal(rw.TC_ART), almar, 0, can_ren, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM);
+                            GrabarCapaDeCostos(REF_MOV, "'" + DateTime.Now.ToString("yyyy-MM-dd") + "'", "EALM", rw.COD1_ART, Convert.ToDecimal(rw.CAN_REN), rw.COD_UND, Convert.ToDecimal(rw.EQV_UND), Convert.ToDecimal(rw.COS_UNI), 1, Convert.ToDecimal(rw.TC_ART), almar, 0, can_ren, rw.NUM_LOT, rw.FEC_CAD, rw.NUM_PEDIM, rw.FEC_PEDIM);
                             decimal can_art = Convert.ToDecimal(rw.CAN_REN) * Convert.ToDecimal(rw.EQV_UND);
                             //Actualiza exitencia en articulo y por almacén
                             string sqlArt = "UPDATE tblCatArticulos Set EXI_ACT = EXI_ACT + " + can_art + " WHERE COD1_ART = @p0";
@@ -990,13 +989,13 @@ public class clsTraspasos
                             string sArtCad = d.stringValor("SELECT ART_CAD FROM tblCatArticulos WHERE COD1_ART =@p0", rw.COD1_ART);
                             long can_cad = (sArtCad.Length > 0 && sArtCad != "0") ? 1 : 0;
 
-                            bool opc = false;
+                            bool bArticuloCaduca = false;
                             if (can_cad != 0)
                             {
-                                opc = true;
+                                bArticuloCaduca = true;
                             }
 
-                            AplicarSalidasNET(almar, rw.COD1_ART, opc);
+                            AplicarSalidasNET(almar, rw.COD1_ART, bArticuloCaduca);
 
                         }
 
@@ -1311,11 +1310,11 @@ public class clsTraspasos
         {
             sFolioTabla = rstFolioxConcepto.Rows[0]["FOL_FOL"].ToString();
 
-            string test;
+            string strNumero;
             int intSuma1 = 0;
-            test = ParteNumericaDelFolio(sFolioTabla, ref intSuma1);
+            strNumero = ParteNumericaDelFolio(sFolioTabla, ref intSuma1);
 
-            Int64 numero2 = Convert.ToInt64("1" + test) + 1;
+            Int64 numero2 = Convert.ToInt64("1" + strNumero) + 1;
             if (numero2.ToString().Substring(0, 1) == "2")
             {
                 bFolioValido = false;
@@ -1697,7 +1696,7 @@ public class clsTraspasos
             sCodAlmGral = rw["COD_ALM"].ToString();
             iCodigoMoneda = Convert.ToInt32(rw["MON_ART"].ToString());
 
-            cTipoCambio = new decimal(1);
+            cTipoCambio = 1;
 
             //Actualizando fecha de ultima venta en tblcatarticulos
             ActualizarFechaDeUltimaVenta(sCod1Art, sFecHoy);
@@ -1812,12 +1811,12 @@ public class clsTraspasos
         bool ValidarArticulo = false;
         bool usarCostoRep = false;
 
-        int RenglonTotal;
-        int pos;
+        int iRenglon;
+        int iCodigoMoneda;
         string sCodUndBaseTemp = "";
         string sCodigoMoneda = "";
         decimal costo = 0;
-        decimal cod_und = 0;
+        decimal cCantidadArt = 0;
 
         rstTemp = d.datatableBD("SELECT PV_COSTOREP FROM tblParametrosGenerales;");
         usarCostoRep = false;
@@ -1841,22 +1840,22 @@ public class clsTraspasos
             else
             {
 
-                cod_und = Convert.ToDecimal(rw["CAN_ART"].ToString());
+                cCantidadArt = Convert.ToDecimal(rw["CAN_ART"].ToString());
                 if (rstApuntador.Rows.Count > 0)
                 {
-                    RenglonTotal = dtBuscaIdRenglon(rstApuntador, "SUB_PAQ", rw["COD1_PAQ"].ToString());
-                    if (RenglonTotal >= 0)
+                    iRenglon = dtBuscaIdRenglon(rstApuntador, "SUB_PAQ", rw["COD1_PAQ"].ToString());
+                    if (iRenglon >= 0)
                     {
-                        cod_und = cod_und * Convert.ToDecimal(rstApuntador.Rows[RenglonTotal]["CAN_SUB"].ToString());
+                        cCantidadArt = cCantidadArt * Convert.ToDecimal(rstApuntador.Rows[iRenglon]["CAN_SUB"].ToString());
                     }
                     else
                     {
-                        cod_und = cod_und * CantPri;
+                        cCantidadArt = cCantidadArt * CantPri;
                     }
                 }
                 else
                 {
-                    cod_und = cod_und * CantPri;
+                    cCantidadArt = cCantidadArt * CantPri;
                 }
             }
 
@@ -1895,29 +1894,29 @@ public class clsTraspasos
                 }
             }
 
-            if (rw["COD_UND"].ToString() != sCodUndBaseTemp.ToString())
+            if (rw["COD_UND"].ToString() != sCodUndBaseTemp)
             {
                 rstTemp = d.datatableBD("SELECT EQV_UND FROM tblUndCosPreArt WHERE COD_UND='" + rw["COD_UND"].ToString() + "' AND COD1_ART='" + rw["COD1_ART"].ToString() + "';");
                 if (rstTemp.Rows.Count > 0)
                 {
-                    cod_und = cod_und * Convert.ToDecimal(rstTemp.Rows[0]["EQV_UND"].ToString());
+                    cCantidadArt = cCantidadArt * Convert.ToDecimal(rstTemp.Rows[0]["EQV_UND"].ToString());
                 }
             }
 
-            RenglonTotal = dtBuscaIdRenglon(rstRenPaquetes, "COD1_ART", rw["COD1_ART"].ToString());
-            if (RenglonTotal >= 0)
+            iRenglon = dtBuscaIdRenglon(rstRenPaquetes, "COD1_ART", rw["COD1_ART"].ToString());
+            if (iRenglon >= 0)
             {
-                rstRenPaquetes.Rows[RenglonTotal]["CAN_ART"] = Convert.ToDecimal(rstRenPaquetes.Rows[RenglonTotal]["CAN_ART"].ToString()) + cod_und;
+                rstRenPaquetes.Rows[iRenglon]["CAN_ART"] = Convert.ToDecimal(rstRenPaquetes.Rows[iRenglon]["CAN_ART"].ToString()) + cCantidadArt;
             }
             else
             {
-                pos = 1;
+                iCodigoMoneda = 1;
 
                 sCodigoMoneda = d.stringValor("SELECT COD_MON FROM tblCatArticulos WHERE COD1_ART='" + rw["COD1_ART"].ToString() + "';");
 
                 if (sCodigoMoneda.Length > 0)
                 {
-                    pos = Convert.ToInt32(sCodigoMoneda);
+                    iCodigoMoneda = Convert.ToInt32(sCodigoMoneda);
                 }
 
                 var nGralAlmacen = "";
@@ -1928,7 +1927,7 @@ public class clsTraspasos
                     nGralAlmacen = rstTemp.Rows[0]["COD_ALM"].ToString();
                 }
 
-                rstRenPaquetes.Rows.Add(codPaq, rw["COD1_ART"].ToString(), cod_und, sCodUndBaseTemp, 1, nGralAlmacen, costo, pos);
+                rstRenPaquetes.Rows.Add(codPaq, rw["COD1_ART"].ToString(), cCantidadArt, sCodUndBaseTemp, 1, nGralAlmacen, costo, iCodigoMoneda);
             }
         }
 
@@ -2368,8 +2367,7 @@ public class clsTraspasos
 
     private string GenerarFecha(string fecha)
     {
-        string sRet = "'" + fecha + "'";
-        return sRet;
+        return "'" + fecha + "'";
     }
 
     private void SalidaPromedioLote(string CodigoAlmacen, string FolioDeSalida, string sCod1Art, decimal cCantidadSalida,
@@ -2453,14 +2451,14 @@ public class clsTraspasos
                 }
                 d.ejecuta("UPDATE tblCostos SET SAL_ART=SAL_ART + " + cSalidaArticulo + ",EXI_ART=EXI_ART - " + cSalidaArticulo + " WHERE NUM_MOV=" + iNumeroDeMovimiento + ";");
 
-                DateTime d_no_ent;
+                DateTime d_fech_cad;
                 DateTime d_fech_ped;
-                DateTime.TryParse(rw["FEC_CAD"].ToString().Substring(0, 10), out d_no_ent);
+                DateTime.TryParse(rw["FEC_CAD"].ToString().Substring(0, 10), out d_fech_cad);
                 DateTime.TryParse(rw["FEC_PEDIM"].ToString().Substring(0, 10), out d_fech_ped);
 
 
                 d.ejecuta("INSERT INTO tblAdicionalCapas (NUM_ENT,REF_ENT,CAN_SAL,REF_SAL,COD1_ART,FEC_SAL,COS_REF, NUM_LOT, FEC_CAD, NUM_PEDIM, FEC_PEDIM) VALUES (" + iNumeroDeMovimiento + ",'" + sReferenciaMov + "'," + cSalidaArticulo + ",'" + FolioDeSalida + "','" + sCod1Art + "'," + GenerarFecha(fecha_entrada) + "," + cCostoUnitario + ", '" + rw["NUM_LOT"].ToString() + "', '" +
-                                  d_no_ent.ToString("yyyy-MM-dd") + "', '" + rw["NUM_PEDIM"].ToString() + "', '" + d_fech_ped.ToString("yyyy-MM-dd") + "');");
+                                  d_fech_cad.ToString("yyyy-MM-dd") + "', '" + rw["NUM_PEDIM"].ToString() + "', '" + d_fech_ped.ToString("yyyy-MM-dd") + "');");
                 rstCapas = d.datatableBD("SELECT EXI_ART FROM tblCostos WHERE (NUM_MOV=" + iNumeroDeMovimiento + ");");
                 if (rstCapas.Rows.Count > 0 && Convert.ToDecimal(rstCapas.Rows[0]["EXI_ART"].ToString()) <= 0)
                 {
@@ -2558,9 +2556,9 @@ public class clsTraspasos
 
             foreach (DataRow rw2 in rstTemp2.Rows)
             {
-                DateTime d_no_ent;
+                DateTime d_fech_cad;
                 DateTime d_fech_ped;
-                DateTime.TryParse(rw2["FEC_CAD"].ToString().Substring(0, 10), out d_no_ent);
+                DateTime.TryParse(rw2["FEC_CAD"].ToString().Substring(0, 10), out d_fech_cad);
                 DateTime.TryParse(rw2["FEC_PEDIM"].ToString().Substring(0, 10), out d_fech_ped);
 
                 if (Convert.ToDecimal(rw2["EXI_ART"].ToString()) > 0)
@@ -2583,13 +2581,12 @@ public class clsTraspasos
                     rstCapas = d.datatableBD("SELECT FEC_MOV FROM tblGralAlmacen WHERE(REF_MOV = '" + FolioDeSalida + "');");
                     if (rstCapas.Rows.Count > 0)
                     {
-                        DateTime x = Convert.ToDateTime(rstCapas.Rows[0]["FEC_MOV"].ToString().Substring(0, 10));
-                        fecha_entrada = x.ToString("yyyyMMdd");
+                        fecha_entrada = Convert.ToDateTime(rstCapas.Rows[0]["FEC_MOV"].ToString().Substring(0, 10)).ToString("yyyyMMdd");
                     }
                     d.ejecuta("UPDATE tblCostos SET SAL_ART=SAL_ART + " + cSalidaArticulo + ",EXI_ART=EXI_ART - " + cSalidaArticulo + " WHERE NUM_MOV=" + iNumeroDeMovimiento + ";");
                     d.ejecuta("INSERT INTO tblAdicionalCapas (NUM_ENT,REF_ENT,CAN_SAL,REF_SAL,COD1_ART,FEC_SAL,COS_REF, NUM_LOT, FEC_CAD, NUM_PEDIM, FEC_PEDIM) VALUES (" +
                                iNumeroDeMovimiento + ",'" + (sReferenciaMov) + "'," + cSalidaArticulo + ",'" + FolioDeSalida + "','" + sCod1Art + "'," + GenerarFecha(fecha_entrada) + "," + dblCapUnitario + ", '" + rw2["NUM_LOT"].ToString() + "', '" +
-                              d_no_ent.ToString("yyyy-MM-dd") + "', '" + rw2["NUM_PEDIM"].ToString() + "', '" + d_fech_ped.ToString("yyyy-MM-dd") + "');");
+                              d_fech_cad.ToString("yyyy-MM-dd") + "', '" + rw2["NUM_PEDIM"].ToString() + "', '" + d_fech_ped.ToString("yyyy-MM-dd") + "');");
                     rstCapas = d.datatableBD("SELECT EXI_ART FROM tblCostos WHERE (NUM_MOV=" + iNumeroDeMovimiento + ");");
                     if (rstCapas.Rows.Count > 0 && Convert.ToDecimal(rstCapas.Rows[0]["EXI_ART"].ToString()) <= 0)
                     {
@@ -2627,8 +2624,8 @@ public class clsTraspasos
         bool bPuedeRestar = false;
         decimal cExistenciaSalida = 0;
         decimal cExistenciaEntrada = 0;
-        int iNumMovSalida = 0;
         int iNumMovEntrada = 0;
+        int iNumMovSalida = 0;
         DataTable rstSalidas = new DataTable();
         DataTable rstEntradas = new DataTable();
         DataTable rstTemp = new DataTable();
@@ -2662,7 +2659,7 @@ public class clsTraspasos
             if (bPuedeRestar)
             {
                 sReferenciaSalida = rs["REF_MOV"].ToString();
-                iNumMovEntrada = Convert.ToInt32(rs["NUM_MOV"].ToString());
+                iNumMovSalida = Convert.ToInt32(rs["NUM_MOV"].ToString());
                 cExistenciaEntrada = Convert.ToDecimal(rs["EXI_ART"].ToString());
                 cExistenciaSalida = cExistenciaEntrada;
                 //'Buscando PEPS
@@ -2685,8 +2682,8 @@ public class clsTraspasos
                             dblCostoUnitario = 0;
                             fecha_entrada = (DateTime.Now.ToString("yyyy-MM-dd"));
                             sReferenciaEntrada = r["REF_MOV"].ToString();
-                            iNumMovSalida = Convert.ToInt32(r["NUM_MOV"].ToString());
-                            sSQL = "SELECT COS_UNI FROM tblCostos WHERE (NUM_MOV=" + iNumMovSalida + " AND COD1_ART='" + sCod1Art + "');";
+                            iNumMovEntrada = Convert.ToInt32(r["NUM_MOV"].ToString());
+                            sSQL = "SELECT COS_UNI FROM tblCostos WHERE (NUM_MOV=" + iNumMovEntrada + " AND COD1_ART='" + sCod1Art + "');";
 
                             rstTemp = d.datatableBD(sSQL);
                             if (rstTemp.Rows.Count > 0)
@@ -2706,7 +2703,7 @@ public class clsTraspasos
                             }
 
                             //Actualizando costo de capa de salida
-                            sSQL = "UPDATE tblCostos SET SAL_ART=SAL_ART + " + cExistenciaEntrada + ",EXI_ART=EXI_ART - " + cExistenciaEntrada + " WHERE NUM_MOV=" + iNumMovEntrada + ";";
+                            sSQL = "UPDATE tblCostos SET SAL_ART=SAL_ART + " + cExistenciaEntrada + ",EXI_ART=EXI_ART - " + cExistenciaEntrada + " WHERE NUM_MOV=" + iNumMovSalida + ";";
                             d.ejecuta(sSQL);
                             //Actualizando lote y fecha
                             num_lote_entrada = r["NUM_LOT"].ToString();
@@ -2720,27 +2717,27 @@ public class clsTraspasos
                             //Actualizando costo de capa de entrada
 
                             sSQL = "INSERT INTO tblAdicionalCapas (NUM_ENT,REF_ENT,CAN_SAL,REF_SAL,COD1_ART,FEC_SAL,COS_REF, NUM_LOT, FEC_CAD, NUM_PEDIM, FEC_PEDIM) VALUES (" +
-                                   iNumMovSalida + ",'" + sReferenciaEntrada + "'," + cExistenciaEntrada + ",'" + sReferenciaSalida + "','" + sCod1Art + "','" + fecha_entrada + "'," + dblCostoUnitario + ", '" + num_lote_entrada + "', '" +
+                                   iNumMovEntrada + ",'" + sReferenciaEntrada + "'," + cExistenciaEntrada + ",'" + sReferenciaSalida + "','" + sCod1Art + "','" + fecha_entrada + "'," + dblCostoUnitario + ", '" + num_lote_entrada + "', '" +
                                    fecha_caducidad_entrada + "', '" + pedimento_entrada + "', '" + fechaPedimento_entrada + "');";
 
                             d.ejecuta(sSQL);
                             sSQL = "UPDATE tblCostos SET SAL_ART=SAL_ART + " + cExistenciaEntrada + ",EXI_ART=EXI_ART - " + cExistenciaEntrada +
-                                   " WHERE NUM_MOV=" + iNumMovSalida + ";";
+                                   " WHERE NUM_MOV=" + iNumMovEntrada + ";";
                             d.ejecuta(sSQL);
                             cExistenciaSalida = cExistenciaSalida - cExistenciaEntrada;
                             //'Si ya se llego a 0 en la salida entonces obtendra el costo de la siguiente si no se terminara la operacion
-                            sSQL = "SELECT EXI_ART FROM tblCostos WHERE (NUM_MOV=" + iNumMovEntrada + ");";
-                            rstTemp = d.datatableBD(sSQL);
-                            if (rstTemp.Rows.Count > 0 && Convert.ToDecimal(rstTemp.Rows[0]["EXI_ART"].ToString()) <= 0)
-                            {
-                                rstTempCosto.Rows.Add(iNumMovEntrada.ToString());
-                            }
-
                             sSQL = "SELECT EXI_ART FROM tblCostos WHERE (NUM_MOV=" + iNumMovSalida + ");";
                             rstTemp = d.datatableBD(sSQL);
                             if (rstTemp.Rows.Count > 0 && Convert.ToDecimal(rstTemp.Rows[0]["EXI_ART"].ToString()) <= 0)
                             {
                                 rstTempCosto.Rows.Add(iNumMovSalida.ToString());
+                            }
+
+                            sSQL = "SELECT EXI_ART FROM tblCostos WHERE (NUM_MOV=" + iNumMovEntrada + ");";
+                            rstTemp = d.datatableBD(sSQL);
+                            if (rstTemp.Rows.Count > 0 && Convert.ToDecimal(rstTemp.Rows[0]["EXI_ART"].ToString()) <= 0)
+                            {
+                                rstTempCosto.Rows.Add(iNumMovEntrada.ToString());
                             }
                         }
                         else
