@@ -241,9 +241,7 @@ namespace LandeTec
         public bool AplicaAlDia(byte DiaLunes, byte DiaMartes, byte DiaMiercoles, byte DiaJueves, byte DiaViernes, byte DiaSabado, byte DiaDomingo, DateTime FechaValidar)
         {
             bool bRetorno = false;
-            System.DayOfWeek DiaCapturado = DayOfWeek.Sunday;
-            DiaCapturado = FechaValidar.DayOfWeek;
-            switch (DiaCapturado)
+            switch (FechaValidar.DayOfWeek)
             {
                 case DayOfWeek.Monday:
                     if (DiaLunes != 0) bRetorno = true; break;
@@ -271,20 +269,20 @@ namespace LandeTec
             sCodigoPpalArticulo = CodigoPrincipalArticulo(CadenaDeConexion, sCodigoArticulo);
             CodigoDelSegmentable = CodigoPrincipalArticulo(CadenaDeConexion, CodigoDelSegmentable);
             PS_Conexiones.Conexiones.Conexion(CadenaDeConexion);
-            DataTable dtVentas = new DataTable();
-            dtVentas = PS_Conexiones.Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT COD_ART FROM tblSegmentables WHERE COD_SEG='" + EscaparSql(sCodigoPpalArticulo) + "';");
-            if (dtVentas.Rows.Count != 0)
+            DataTable dtSegmentables = new DataTable();
+            dtSegmentables = PS_Conexiones.Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT COD_ART FROM tblSegmentables WHERE COD_SEG='" + EscaparSql(sCodigoPpalArticulo) + "';");
+            if (dtSegmentables.Rows.Count != 0)
             {
-                for (int i = 0; i < dtVentas.Rows.Count; i++)
+                for (int i = 0; i < dtSegmentables.Rows.Count; i++)
                 {
-                    if (dtVentas.Rows[i]["COD_ART"].ToString() == CodigoDelSegmentable)
+                    if (dtSegmentables.Rows[i]["COD_ART"].ToString() == CodigoDelSegmentable)
                     {
                         bRetorno = true;
                         break;
                     } //if
                 } //for
             } //Data
-            dtVentas.Dispose();
+            dtSegmentables.Dispose();
             return bRetorno;
         }
 
@@ -525,86 +523,86 @@ namespace LandeTec
             else
                 sCodigoPpalArticulo = CodigoDeArticulo;
             string sMsg = "";
-            switch (Convert.ToInt16(OpcionDeValidacion))
+            switch (OpcionDeValidacion)
             {
-                case 2: sMsg = "Artículo reservado"; break;
-                case 5: sMsg = "El código pertenece a un servicio"; break;
-                case 6: sMsg = "El código pertenece a recarga electrónica de tiempo aire"; break;
-                case 7: sMsg = "El Artículo es paquete"; break;
-                case 8: sMsg = "El Artículo pertenece a un paquete."; break;
-                case 9: sMsg = "El artículo es un paquete dependiente. No puede ser inventariado"; break;
-                case 11: sMsg = "El código pertenece a una receta base"; break;
-                case 12: sMsg = "El código pertenece a una receta modificable"; break;
-                case 13: sMsg = "El artículo es segmento"; break;
-                case 14: sMsg = "El artículo es segmentable"; break;
-                case 23: sMsg = "El Artículo es paquete"; break;
-                case 24: sMsg = "El Artículo pertenece a un paquete"; break;
-                case 20: sMsg = "El artículo pertenece a una agrupación bloqueada"; break;
-                case 21: sMsg = "El artículo pertenece a una agrupación bloqueada que permite cambio de precios"; break;
+                case PSValidacionDeArticulo.EsArticuloReservado: sMsg = "Artículo reservado"; break;
+                case PSValidacionDeArticulo.EsServicio: sMsg = "El código pertenece a un servicio"; break;
+                case PSValidacionDeArticulo.EsTiempoAire: sMsg = "El código pertenece a recarga electrónica de tiempo aire"; break;
+                case PSValidacionDeArticulo.EsPaquete: sMsg = "El Artículo es paquete"; break;
+                case PSValidacionDeArticulo.EstaEnPaquete: sMsg = "El Artículo pertenece a un paquete."; break;
+                case PSValidacionDeArticulo.EsPaqueteDependiente: sMsg = "El artículo es un paquete dependiente. No puede ser inventariado"; break;
+                case PSValidacionDeArticulo.EsRecetaBase: sMsg = "El código pertenece a una receta base"; break;
+                case PSValidacionDeArticulo.EsRecetaModificable: sMsg = "El código pertenece a una receta modificable"; break;
+                case PSValidacionDeArticulo.EsSegmento: sMsg = "El artículo es segmento"; break;
+                case PSValidacionDeArticulo.EsSegmentable: sMsg = "El artículo es segmentable"; break;
+                case PSValidacionDeArticulo.EsPaquetePromocion: sMsg = "El Artículo es paquete"; break;
+                case PSValidacionDeArticulo.EstaEnPaquetePromo: sMsg = "El Artículo pertenece a un paquete"; break;
+                case PSValidacionDeArticulo.EnAgrupaBloqueada: sMsg = "El artículo pertenece a una agrupación bloqueada"; break;
+                case PSValidacionDeArticulo.EnAgrupaPermCambiaPrecio: sMsg = "El artículo pertenece a una agrupación bloqueada que permite cambio de precios"; break;
             }
             PS_Conexiones.Conexiones.Conexion(CadenaDeConexion);
             string sSQL = "";
             string sCodigoSQL = EscaparSql(sCodigoPpalArticulo);
             DataTable dtDatos = new DataTable();
-            switch (Convert.ToInt16(OpcionDeValidacion))
+            switch (OpcionDeValidacion)
             {
-                case 1:
+                case PSValidacionDeArticulo.Existe:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE COD1_ART='" + sCodigoSQL + "';";
                     break;
-                case 2:
+                case PSValidacionDeArticulo.EsArticuloReservado:
                     if (CodigoDeArticulo == "VTADIA" || CodigoDeArticulo == "DEPURADO" || CodigoDeArticulo == "PSECOMISION" ||
                         CodigoDeArticulo == "PS_CFDI33_GLOBAL_SAT")
                         bRetorno = true;
                     break;
-                case 3:
+                case PSValidacionDeArticulo.EstaCaducidadActiva:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (ART_CAD<>0);";
                     break;
-                case 4:
+                case PSValidacionDeArticulo.EsProducto:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (COD_TIPO=1);";
                     break;
-                case 5:
+                case PSValidacionDeArticulo.EsServicio:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (ES_SERVICIO<>0);";
                     break;
-                case 6:
+                case PSValidacionDeArticulo.EsTiempoAire:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblMontosTA WHERE CLAVE_TA='" + sCodigoSQL + "';";
                     break;
-                case 7:
+                case PSValidacionDeArticulo.EsPaquete:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (ART_PAQ<>0);";
                     break;
-                case 8:
+                case PSValidacionDeArticulo.EstaEnPaquete:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblRenPaquetes WHERE COD1_ART='" + sCodigoSQL + "';";
                     break;
-                case 9:
+                case PSValidacionDeArticulo.EsPaqueteDependiente:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblEncPaquetes WHERE (COD1_PAQ='" + sCodigoSQL + "') AND (ES_DEPEND=1);";
                     break;
-                case 10:
+                case PSValidacionDeArticulo.EstaEnPaqueteDependiente:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblEncPaquetes INNER JOIN tblRenPaquetes ON tblEncPaquetes.COD1_PAQ=tblRenPaquetes.COD1_PAQ WHERE (COD1_ART='" + sCodigoSQL + "') AND (ES_DEPEND=1);";
                     break;
-                case 11:
+                case PSValidacionDeArticulo.EsRecetaBase:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblEncPaquetes WHERE (COD1_PAQ='" + sCodigoSQL + "') AND (REC_BASE<>0);";
                     break;
-                case 12:
+                case PSValidacionDeArticulo.EsRecetaModificable:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblEncPaquetes WHERE (COD1_PAQ='" + sCodigoSQL + "') AND (REC_MODIF<>0);";
                     break;
-                case 13:
+                case PSValidacionDeArticulo.EsSegmento:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (COD_TIPO=3);";
                     break;
-                case 14:
+                case PSValidacionDeArticulo.EsSegmentable:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (COD_TIPO=2);";
                     break;
-                case 15:
+                case PSValidacionDeArticulo.VentaSoloUnidadBase:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (VTA_SOLOBASE=1);";
                     break;
-                case 16:
+                case PSValidacionDeArticulo.VentaPermitida:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblCatArticulos WHERE (COD1_ART='" + sCodigoSQL + "') AND (VTA_SOLOBASE<>2);";
                     break;
-                case 17:
+                case PSValidacionDeArticulo.EsMercancia_y_Consignacion:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblArtTiposAlmacen WHERE (COD1_ART='" + sCodigoSQL + "') AND (COD_TIP IN(1,4,5,6));";
                     break;
-                case 18:
+                case PSValidacionDeArticulo.EsMercancia:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblArtTiposAlmacen WHERE (COD1_ART='" + sCodigoSQL + "') AND (COD_TIP = 1);";
                     break;
-                case 19:
+                case PSValidacionDeArticulo.EsSoloMercancia:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblArtTiposAlmacen WHERE (COD1_ART='" + sCodigoSQL + "') AND (COD_TIP = 1);";
                     dtDatos = PS_Conexiones.Conexiones.DevuelveDataTable(CadenaDeConexion, sSQL);
                     if (dtDatos.Rows.Count != 0)
@@ -626,11 +624,11 @@ namespace LandeTec
                     }
                     sSQL = "";
                     break;
-                case 20:
+                case PSValidacionDeArticulo.EnAgrupaBloqueada:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblGpoArticulos INNER JOIN tblCatAgrupacionArt ON tblGpoArticulos.COD_AGR=tblCatAgrupacionArt.COD_AGR" +
                         " WHERE (COD1_ART='" + sCodigoSQL + "') AND ((BLOQ_CAMBIO<>0) AND (BLOQ_PCIO<>0));";
                     break;
-                case 21:
+                case PSValidacionDeArticulo.EnAgrupaPermCambiaPrecio:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblGpoArticulos INNER JOIN tblCatAgrupacionArt ON tblGpoArticulos.COD_AGR=tblCatAgrupacionArt.COD_AGR" +
                         " WHERE (COD1_ART='" + sCodigoSQL + "') AND (BLOQ_PCIO=0);";
                     dtDatos = PS_Conexiones.Conexiones.DevuelveDataTable(CadenaDeConexion, sSQL);
@@ -654,7 +652,7 @@ namespace LandeTec
                     dtDatos.Clear();
                     sSQL = "";
                     break;
-                case 22:
+                case PSValidacionDeArticulo.EnAgrupacionLibre:
                     bRetorno = true;
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblGpoArticulos INNER JOIN tblCatAgrupacionArt ON tblGpoArticulos.COD_AGR=tblCatAgrupacionArt.COD_AGR" +
                         " WHERE (COD1_ART='" + sCodigoSQL + "') AND ((BLOQ_CAMBIO<>0) OR (BLOQ_PCIO<>0));";
@@ -667,10 +665,10 @@ namespace LandeTec
                     dtDatos.Clear();
                     sSQL = "";
                     break;
-                case 23:
+                case PSValidacionDeArticulo.EsPaquetePromocion:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblEncPaquetes WHERE (COD1_PAQ='" + sCodigoSQL + "') AND (ES_DEPEND=2);";
                     break;
-                case 24:
+                case PSValidacionDeArticulo.EstaEnPaquetePromo:
                     sSQL = "SELECT COUNT(*) AS CAMPO_VAL FROM tblEncPaquetes INNER JOIN tblRenPaquetes ON tblEncPaquetes.COD1_PAQ=tblRenPaquetes.COD1_PAQ WHERE (COD1_ART='" + sCodigoSQL + "') AND (ES_DEPEND=2);";
                     break;
             }
@@ -703,9 +701,9 @@ namespace LandeTec
             sCodigoArticulo = CodigoDeArticulo;
             sCodigoPpalArticulo = CodigoPrincipalArticulo(CadenaDeConexion, sCodigoArticulo);
             string sCodigoSQL = EscaparSql(sCodigoPpalArticulo);
-            switch (Convert.ToInt16(OpcionDeValidacion))
+            switch (OpcionDeValidacion)
             {
-                case 0:
+                case PSValidacionDeMovimientos.Hay_Movimientos:
                     sSQLAlmacen = "SELECT COUNT(*) AS REGISTROS FROM tblRenAlmacen WHERE (COD1_ART='" + sCodigoSQL + "');";
                     sSQLCostos = "SELECT COUNT(*) AS REGISTROS FROM tblCostos WHERE (COD1_ART='" + sCodigoSQL + "');";
                     sSQLCapas = "SELECT COUNT(*) AS REGISTROS FROM tblAdicionalCapas WHERE (COD1_ART='" + sCodigoSQL + "');";
@@ -713,30 +711,30 @@ namespace LandeTec
                     sSQLFacturas = "SELECT COUNT(*) AS REGISTROS FROM tblFacturasRen WHERE (COD1_ART='" + sCodigoSQL + "');";
                     sSQLCompras = "SELECT COUNT(*) AS REGISTROS FROM tblComprasRen WHERE (COD1_ART='" + sCodigoSQL + "');";
                     break;
-                case 1:
+                case PSValidacionDeMovimientos.Hay_MovimientosDeAlmacen:
                     sSQLAlmacen = "SELECT COUNT(*) AS REGISTROS FROM tblRenAlmacen WHERE (COD1_ART='" + sCodigoSQL + "');";
                     sSQLCostos = "SELECT COUNT(*) AS REGISTROS FROM tblCostos WHERE (COD1_ART='" + sCodigoSQL + "');";
                     sSQLCapas = "SELECT COUNT(*) AS REGISTROS FROM tblAdicionalCapas WHERE (COD1_ART='" + sCodigoSQL + "');";
                     break;
-                case 2:
+                case PSValidacionDeMovimientos.Hay_CapasDeCostos:
                     sSQLCostos = "SELECT COUNT(*) AS REGISTROS FROM tblCostos WHERE (COD1_ART='" + sCodigoSQL + "');";
                     sSQLCapas = "SELECT COUNT(*) AS REGISTROS FROM tblAdicionalCapas WHERE (COD1_ART='" + sCodigoSQL + "');";
                     break;
-                case 3:
+                case PSValidacionDeMovimientos.Hay_EntradasDeAlmacen:
                     sSQLAlmacen = "SELECT COUNT(*) AS REGISTROS" +
                      " FROM tblRenAlmacen INNER JOIN tblGralAlmacen ON tblRenAlmacen.REF_MOV=tblGralAlmacen.REF_MOV" +
                      " AND CON_GRL='EALM' WHERE (COD1_ART='" + sCodigoSQL + "');";
                     break;
-                case 4:
+                case PSValidacionDeMovimientos.Hay_SalidasDeAlmacen:
                     sSQLAlmacen = "SELECT COUNT(*) AS REGISTROS" +
                      " FROM tblRenAlmacen INNER JOIN tblGralAlmacen ON tblRenAlmacen.REF_MOV=tblGralAlmacen.REF_MOV" +
                      " AND CON_GRL='SALM' WHERE (COD1_ART='" + sCodigoSQL + "');";
                     break;
-                case 5:
+                case PSValidacionDeMovimientos.Hay_Ventas:
                     sSQLVentas = "SELECT COUNT(*) AS REGISTROS FROM tblRenVentas WHERE (COD1_ART='" + sCodigoSQL + "');";
                     sSQLFacturas = "SELECT COUNT(*) AS REGISTROS FROM tblFacturasRen WHERE (COD1_ART='" + sCodigoSQL + "');";
                     break;
-                case 6:
+                case PSValidacionDeMovimientos.Hay_Compras:
                     sSQLCompras = "SELECT COUNT(*) AS REGISTROS FROM tblComprasRen WHERE (COD1_ART='" + sCodigoSQL + "');";
                     break;
             }

@@ -96,8 +96,7 @@ namespace PS_Conexiones
         public static bool EjecutaSentencia(string cnxBaseDatos, string sSentencia)
         {
             int regs = 0;
-            bool rellenado = EjecutaSentencia(cnxBaseDatos, sSentencia, ref regs);
-            return rellenado;
+            return EjecutaSentencia(cnxBaseDatos, sSentencia, ref regs);
         }
 
         public static bool EjecutaSentencia(string cnxBaseDatos, string sSentencia, ref int iRegistrosAfectados)
