@@ -353,7 +353,7 @@ namespace PS_ControlPrecios
             Byte iManejoDeBD = 0;
             decimal cPrecioAuxOferta = 0, cPrecioSinImpuestoOferta, cPrecioConImpuestoOferta, cPrecioArticulo = 0, cPrecioArticuloAux;
             decimal cMargenUtilidad, cEquivUnidad = 1;
-            double dPrecioAux;
+            double dFechaEnDias;
             DateTime dFechaUltimaCompra, dFechaAlta, dFechaUltimoCambio;
 
             String sAuxiliarCosRep = "", sAuxiliarCosUco = "";
@@ -425,24 +425,24 @@ namespace PS_ControlPrecios
             String simbolo_I1 = "I1", simbolo_I2 = "I2", simbolo_MU = "MU", simbolo_MB = "MB", simbolo_FUCA = "FUCA", simbolo_FUCP = "FUCP", simbolo_FAA = "FAA";
             String simbolo_PL = "PL", simbolo_PI = "PI", simbolo_CP = "CP", simbolo_CR = "CR", simbolo_CUC = "CUC";
 
-            String evalUtilidad = Convert.ToString(cPorcentajeImpuesto1);            String evalutilidad_t = Convert.ToString(cPorcentajeImpuesto2);            String evalIprecio = Convert.ToString(cMargenUtilidad);            String evalMoneda = Convert.ToString(iCodigoMonedaArticulo);
+            String Eval_POR_IMPTO_1 = Convert.ToString(cPorcentajeImpuesto1);            String Eval_POR_IMPTO_2 = Convert.ToString(cPorcentajeImpuesto2);            String Eval_POR_MARGEN = Convert.ToString(cMargenUtilidad);            String evalMoneda = Convert.ToString(iCodigoMonedaArticulo);
             String cPrecioModificado = "", cPrecivoIvaModi = "", sCostoPromedio="";
 
-            mEval.EvalModificarSimbolo(ref simbolo_I1, ref evalUtilidad);
-            mEval.EvalModificarSimbolo(ref simbolo_I2, ref evalutilidad_t);
-            mEval.EvalModificarSimbolo(ref simbolo_MU, ref evalIprecio);
+            mEval.EvalModificarSimbolo(ref simbolo_I1, ref Eval_POR_IMPTO_1);
+            mEval.EvalModificarSimbolo(ref simbolo_I2, ref Eval_POR_IMPTO_2);
+            mEval.EvalModificarSimbolo(ref simbolo_MU, ref Eval_POR_MARGEN);
             mEval.EvalModificarSimbolo(ref simbolo_MB, ref evalMoneda);
 
-            dPrecioAux = dFechaUltimaCompra.ToOADate();
-            String evalAux = Convert.ToString(dPrecioAux);
+            dFechaEnDias = dFechaUltimaCompra.ToOADate();
+            String evalAux = Convert.ToString(dFechaEnDias);
             mEval.EvalModificarSimbolo(ref simbolo_FUCA, ref evalAux);
 
-            dPrecioAux = dFechaUltimoCambio.ToOADate();
-            evalAux = Convert.ToString(dPrecioAux);
+            dFechaEnDias = dFechaUltimoCambio.ToOADate();
+            evalAux = Convert.ToString(dFechaEnDias);
             mEval.EvalModificarSimbolo(ref simbolo_FUCP, ref evalAux);
 
-            dPrecioAux = dFechaAlta.ToOADate();
-            evalAux = Convert.ToString(dPrecioAux);
+            dFechaEnDias = dFechaAlta.ToOADate();
+            evalAux = Convert.ToString(dFechaEnDias);
             mEval.EvalModificarSimbolo(ref simbolo_FAA, ref evalAux);
 
             // Carga valores HASTA al momento
@@ -495,7 +495,7 @@ namespace PS_ControlPrecios
         {
             decimal cPrecioDeLista = -1;
             int iTipoDelImpuesto1 = 0, iTipoDelImpuesto2 = 0;
-            decimal cExistencia, cMargenUtilidad = 0, cFactorImpuesto1, cFactorImpuesto2, cPrecioCalSinImpuestos;
+            decimal cEquivUnidad, cMargenUtilidad = 0, cFactorImpuesto1, cFactorImpuesto2, cPrecioCalSinImpuestos;
             decimal cPrecioSinImpuestosDelArticulo;
 
             double dFechaUltimaCompra;
@@ -541,7 +541,7 @@ namespace PS_ControlPrecios
                 cImpuestoPorImporte = 0;
                 cImpuestoPorImporte = Convert.ToDecimal(tablaPrecioDeLista.Rows[0]["IMPTO_IMP"].ToString());
 
-                cExistencia = Convert.ToDecimal(tablaPrecioDeLista.Rows[0]["EQV_UND"].ToString()); 
+                cEquivUnidad = Convert.ToDecimal(tablaPrecioDeLista.Rows[0]["EQV_UND"].ToString()); 
                 sAux = tablaPrecioDeLista.Rows[0]["PRE_IVA"].ToString();
                 sPrecio = tablaPrecioDeLista.Rows[0]["PRE_UND"].ToString();
                 if (tablaPrecioDeLista.Rows[0]["COS_PRO"] != null) sAuxiliarCosPro = tablaPrecioDeLista.Rows[0]["COS_PRO"].ToString(); else sAuxiliarCosPro = "0";
@@ -558,16 +558,16 @@ namespace PS_ControlPrecios
             String simbolo_FUCA = "FUCA", simbolo_FUCP = "FUCP", simbolo_FAA = "FAA";
             cFactorImpuesto1 = cPorcentajeImpuesto1 / 100;
             cFactorImpuesto2 = cPorcentajeImpuesto2 / 100;
-            String EvalUtilidad = Convert.ToString(cPorcentajeImpuesto1);
-            String EvalUtilidad_t = Convert.ToString(cPorcentajeImpuesto2);
-            String EvalIprecio = Convert.ToString(cMargenUtilidad);
+            String Eval_POR_IMPTO_1 = Convert.ToString(cPorcentajeImpuesto1);
+            String Eval_POR_IMPTO_2 = Convert.ToString(cPorcentajeImpuesto2);
+            String Eval_POR_MARGEN = Convert.ToString(cMargenUtilidad);
             String EvalMoneda = Convert.ToString(iCodigoMonedaArticulo);
 
             mEval = new LansaNixDLL.LansaNix();
             mEval.EvalInicia();
-            mEval.EvalModificarSimbolo(ref simbolo_I1, ref EvalUtilidad);
-            mEval.EvalModificarSimbolo(ref simbolo_I2, ref EvalUtilidad_t);
-            mEval.EvalModificarSimbolo(ref simbolo_MU, ref EvalIprecio);
+            mEval.EvalModificarSimbolo(ref simbolo_I1, ref Eval_POR_IMPTO_1);
+            mEval.EvalModificarSimbolo(ref simbolo_I2, ref Eval_POR_IMPTO_2);
+            mEval.EvalModificarSimbolo(ref simbolo_MU, ref Eval_POR_MARGEN);
             mEval.EvalModificarSimbolo(ref simbolo_MB, ref EvalMoneda);
             mEval.EvalModificarSimbolo(ref simbolo_PL, ref sPrecio);
             mEval.EvalModificarSimbolo(ref simbolo_PI, ref sAux);
@@ -680,7 +680,7 @@ namespace PS_ControlPrecios
             DateTime dFechaUltimaCompra = new DateTime(), dFechaAlta = new DateTime(), dFechaUltimoCambio = new DateTime();
 
             /////////////////////// Inicializa //////////////
-            DataTable TablaUNDs = new DataTable(), TablaSubformulas = new DataTable();
+            DataTable TablaUNDs = new DataTable(), TablaPreciosVolumen = new DataTable();
 
             cPrecioAntesOferta = 0;           bArticuloEstaOfertado = false;
             cCantidadArticulo = CantidadDeArticulo;
@@ -753,16 +753,16 @@ namespace PS_ControlPrecios
                 mValoresPrecios.EvalModificarSimbolo(ref Sim_MB, ref Eval_MONEDA);
 
                 dFechaEnDias = dFechaUltimaCompra.ToOADate();
-                String sPrecioDiasEnPesos = Convert.ToString(dFechaEnDias);
-                mValoresPrecios.EvalModificarSimbolo(ref Sim_FUCA, ref sPrecioDiasEnPesos);
+                String sFechaEnDias = Convert.ToString(dFechaEnDias);
+                mValoresPrecios.EvalModificarSimbolo(ref Sim_FUCA, ref sFechaEnDias);
 
                 dFechaEnDias = dFechaUltimoCambio.ToOADate();
-                sPrecioDiasEnPesos = Convert.ToString(dFechaEnDias);
-                mValoresPrecios.EvalModificarSimbolo(ref Sim_FUCP, ref sPrecioDiasEnPesos);
+                sFechaEnDias = Convert.ToString(dFechaEnDias);
+                mValoresPrecios.EvalModificarSimbolo(ref Sim_FUCP, ref sFechaEnDias);
 
                 dFechaEnDias = dFechaAlta.ToOADate();
-                sPrecioDiasEnPesos = Convert.ToString(dFechaEnDias);
-                mValoresPrecios.EvalModificarSimbolo(ref Sim_FAA, ref sPrecioDiasEnPesos);
+                sFechaEnDias = Convert.ToString(dFechaEnDias);
+                mValoresPrecios.EvalModificarSimbolo(ref Sim_FAA, ref sFechaEnDias);
 
             
                 //// Seleccionando precio del articulo
@@ -818,23 +818,23 @@ namespace PS_ControlPrecios
 
                         if (CantidadDeArticulo > 1)
                         {
-                            TablaSubformulas = Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT PRE_ART,PRE_IVA,CAN_VOL FROM tblPrecVolum WHERE COD1_ART='" + TextoSql(sCodigoDeArticulo) + 
+                            TablaPreciosVolumen = Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT PRE_ART,PRE_IVA,CAN_VOL FROM tblPrecVolum WHERE COD1_ART='" + TextoSql(sCodigoDeArticulo) + 
                                                                             "' AND COD_UND='" + TextoSql(UnidadSalida) + "' ORDER BY CAN_VOL;");
-                            if (TablaSubformulas.Rows.Count != 0)
+                            if (TablaPreciosVolumen.Rows.Count != 0)
                             {
-                                if (CantidadDeArticulo >= Convert.ToDecimal(TablaSubformulas.Rows[0]["CAN_VOL"].ToString()))
+                                if (CantidadDeArticulo >= Convert.ToDecimal(TablaPreciosVolumen.Rows[0]["CAN_VOL"].ToString()))
                                 {
-                                    cPrecioVolumenSin = Convert.ToDecimal(TablaSubformulas.Rows[0]["PRE_ART"].ToString()) * cTipoDeCambioArticulo;
-                                    cPrecioVolumenCon = Convert.ToDecimal(TablaSubformulas.Rows[0]["PRE_IVA"].ToString()) * cTipoDeCambioArticulo;
-                                    cCantidadPorListaVol = Convert.ToDecimal(TablaSubformulas.Rows[0]["CAN_VOL"].ToString());
-                                    for (int i = 0; i < TablaSubformulas.Rows.Count; i++)
+                                    cPrecioVolumenSin = Convert.ToDecimal(TablaPreciosVolumen.Rows[0]["PRE_ART"].ToString()) * cTipoDeCambioArticulo;
+                                    cPrecioVolumenCon = Convert.ToDecimal(TablaPreciosVolumen.Rows[0]["PRE_IVA"].ToString()) * cTipoDeCambioArticulo;
+                                    cCantidadPorListaVol = Convert.ToDecimal(TablaPreciosVolumen.Rows[0]["CAN_VOL"].ToString());
+                                    for (int i = 0; i < TablaPreciosVolumen.Rows.Count; i++)
                                     {
-                                        if (CantidadDeArticulo >= Convert.ToDecimal(TablaSubformulas.Rows[i]["CAN_VOL"].ToString()))
+                                        if (CantidadDeArticulo >= Convert.ToDecimal(TablaPreciosVolumen.Rows[i]["CAN_VOL"].ToString()))
                                         {
-                                            if (cPrecioVolumenSin > (Convert.ToDecimal(TablaSubformulas.Rows[i]["PRE_ART"].ToString()) * cTipoDeCambioArticulo)){
-                                                cPrecioVolumenSin = Convert.ToDecimal(TablaSubformulas.Rows[i]["PRE_ART"].ToString()) * cTipoDeCambioArticulo;
-                                                cPrecioVolumenCon = Convert.ToDecimal(TablaSubformulas.Rows[i]["PRE_IVA"].ToString()) * cTipoDeCambioArticulo;
-                                                cCantidadPorListaVol = Convert.ToDecimal(TablaSubformulas.Rows[i]["CAN_VOL"].ToString());
+                                            if (cPrecioVolumenSin > (Convert.ToDecimal(TablaPreciosVolumen.Rows[i]["PRE_ART"].ToString()) * cTipoDeCambioArticulo)){
+                                                cPrecioVolumenSin = Convert.ToDecimal(TablaPreciosVolumen.Rows[i]["PRE_ART"].ToString()) * cTipoDeCambioArticulo;
+                                                cPrecioVolumenCon = Convert.ToDecimal(TablaPreciosVolumen.Rows[i]["PRE_IVA"].ToString()) * cTipoDeCambioArticulo;
+                                                cCantidadPorListaVol = Convert.ToDecimal(TablaPreciosVolumen.Rows[i]["CAN_VOL"].ToString());
                                             }
                                         }
                                     }
@@ -924,7 +924,7 @@ namespace PS_ControlPrecios
                 }
             }
 
-            TablaUNDs.Dispose();      TablaSubformulas.Dispose();
+            TablaUNDs.Dispose();      TablaPreciosVolumen.Dispose();
             return bRegresa;
         }
 
@@ -944,7 +944,7 @@ namespace PS_ControlPrecios
         {
             decimal cPrecioDeLista = -1;
             int iTipoDelImpuesto1 = 0, iTipoDelImpuesto2 = 0;
-            decimal cExistencia = 0, cMargenUtilidad = 0, cFactorImpuesto1, cFactorImpuesto2, cPrecioCalSinImpuestos;
+            decimal cEquivUnidad = 0, cMargenUtilidad = 0, cFactorImpuesto1, cFactorImpuesto2, cPrecioCalSinImpuestos;
             decimal cPrecioSinImpuestosDelArticulo;
 
             double dFechaUltimaCompra;
@@ -994,7 +994,7 @@ namespace PS_ControlPrecios
                 cImpuestoPorImporte = 0;
                 cImpuestoPorImporte = Convert.ToDecimal(tablaPrecioDeLista.Rows[0]["IMPTO_IMP"].ToString());
 
-                cExistencia = Convert.ToDecimal(tablaPrecioDeLista.Rows[0]["EQV_UND"].ToString());                
+                cEquivUnidad = Convert.ToDecimal(tablaPrecioDeLista.Rows[0]["EQV_UND"].ToString());                
                 sAux = tablaPrecioDeLista.Rows[0]["PRE_IVA"].ToString();
                 if (tablaPrecioDeLista.Rows[0]["COS_PRO"]  != null) sAuxiliarCosPro = tablaPrecioDeLista.Rows[0]["COS_PRO"].ToString(); else sAuxiliarCosPro = "0";
                 if (tablaPrecioDeLista.Rows[0]["COS_REP"]  != null) sAuxiliarCosRep = tablaPrecioDeLista.Rows[0]["COS_REP"].ToString(); else sAuxiliarCosRep = "0";
@@ -1016,16 +1016,16 @@ namespace PS_ControlPrecios
 
             cFactorImpuesto1 = cPorcentajeImpuesto1 / 100;
             cFactorImpuesto2 = cPorcentajeImpuesto2 / 100;
-            String EvalUtilidad = Convert.ToString(cPorcentajeImpuesto1);
-            String EvalUtilidad_t = Convert.ToString(cPorcentajeImpuesto2);
-            String EvalIprecio = Convert.ToString(cMargenUtilidad);
+            String Eval_POR_IMPTO_1 = Convert.ToString(cPorcentajeImpuesto1);
+            String Eval_POR_IMPTO_2 = Convert.ToString(cPorcentajeImpuesto2);
+            String Eval_POR_MARGEN = Convert.ToString(cMargenUtilidad);
             String EvalMoneda = Convert.ToString(iCodigoMonedaArticulo);
 
             mEval = new LansaNixDLL.LansaNix();
             mEval.EvalInicia();
-            mEval.EvalModificarSimbolo(ref simbolo_I1, ref EvalUtilidad);
-            mEval.EvalModificarSimbolo(ref simbolo_I2, ref EvalUtilidad_t);
-            mEval.EvalModificarSimbolo(ref simbolo_MU, ref EvalIprecio);
+            mEval.EvalModificarSimbolo(ref simbolo_I1, ref Eval_POR_IMPTO_1);
+            mEval.EvalModificarSimbolo(ref simbolo_I2, ref Eval_POR_IMPTO_2);
+            mEval.EvalModificarSimbolo(ref simbolo_MU, ref Eval_POR_MARGEN);
             mEval.EvalModificarSimbolo(ref simbolo_MB, ref EvalMoneda);
             
             dFechaUltimaCompra = dFechaUltimaCompraCp.ToOADate();
@@ -1103,7 +1103,7 @@ namespace PS_ControlPrecios
             // Se buscan si existen politicas de precios
             PoliticasPrecios mPolitica = new PoliticasPrecios();
             mPolitica.RecalcularPrecioPorParametros(CadenaDeConexion, CodigoDeArticulo, cPrecioSinImpuesto, 
-                                                    cPrecioConImpuesto, cImpuestoPorImporte, cExistencia);
+                                                    cPrecioConImpuesto, cImpuestoPorImporte, cEquivUnidad);
             if (cPrecioDeLista != -1)
             {
                 cPrecioSinImpuesto = mPolitica.PrecioSinImpuesto;
@@ -1225,13 +1225,13 @@ namespace PS_ControlPrecios
         private static Boolean CalcularPrecioDeOferta(String conexionDB, Byte ManejadorBD, LansaNixDLL.LansaNix DelfinDll, String sCodigoDelCliente, String sCodigoDeArticulo, decimal cCantidadDelArticulo, String sUnidadDelArticulo,
                                               String sEquivalenciaDeUnidad, decimal cCantidadTotalOferta, ref decimal cPrecioSinImpuestoOferta, ref decimal cPrecioConImpuestoOferta,String sCodigoDeOferta)
         {
-            Boolean bBanderaOk = false, bBandera = true;
+            Boolean bBanderaOk = false, bPrimeraOferta = true;
             Boolean bOfertaPorArticulos = false;
-            short iTipoDeError = 0, iFinalizoError = 0;
+            short iTipoDato = 0, iDecimales = 0;
             
             DateTime dFechaActual;
             decimal cCalculoCadena, cCalculoCadenaAux, cCalculoCadenaConImpuesto, cMejorPrecioSinImpuesto, cMejorPrecioConImpuesto;
-            String sPrecioAuxiliar, sFechaActual, sMensaje = "", sCodigoOfertaLeida = "";
+            String sPrecioAuxiliar, sFormulaOferta, sMensaje = "", sCodigoOfertaLeida = "";
 
             DataTable tablaOferta = new DataTable();
             DataTable tablaOfertasPorArticulos = new DataTable();
@@ -1298,8 +1298,8 @@ namespace PS_ControlPrecios
             {
                 for (int i = 0; i < tablaOferta.Rows.Count; i++)
                 {
-                    iTipoDeError = 0;
-                    sFechaActual = tablaOferta.Rows[i]["FOR_OFR"].ToString();
+                    iTipoDato = 0;
+                    sFormulaOferta = tablaOferta.Rows[i]["FOR_OFR"].ToString();
                     sCodigoOfertaLeida = tablaOferta.Rows[i]["CVE_OFR"].ToString();
                     
                     if (sCodigoDelCliente != "PUBLIC")
@@ -1330,10 +1330,10 @@ namespace PS_ControlPrecios
                             }
                         }
 
-                        string sAuxAdicional = ConvFecha(sFechaActual, DelfinDll);
-                        sPrecioAuxiliar = DelfinDll.EvalEvaluar(ref sAuxAdicional, ref iTipoDeError, ref iFinalizoError, ref sMensaje);
+                        string sAuxAdicional = ConvFecha(sFormulaOferta, DelfinDll);
+                        sPrecioAuxiliar = DelfinDll.EvalEvaluar(ref sAuxAdicional, ref iTipoDato, ref iDecimales, ref sMensaje);
 
-                        if (sMensaje == "" && iFinalizoError != DelfinDll.C_NULO)
+                        if (sMensaje == "" && iDecimales != DelfinDll.C_NULO)
                         {
                             cCalculoCadenaAux = Convert.ToDecimal(String.Format("{0:##0.0000}", sPrecioAuxiliar));
                             cCalculoCadena = cCalculoCadenaAux;
@@ -1350,11 +1350,11 @@ namespace PS_ControlPrecios
                             cCalculoCadenaConImpuesto = cCalculoCadenaConImpuesto + cImpuestoPorImporte;
 
                             bBanderaOk = true;
-                            if (bBandera)
+                            if (bPrimeraOferta)
                             {
                                 cMejorPrecioSinImpuesto = cCalculoCadena;
                                 cMejorPrecioConImpuesto = cCalculoCadenaConImpuesto;
-                                bBandera = false;
+                                bPrimeraOferta = false;
                                 sCodigoOferta = sCodigoOfertaLeida;
                             }
                             else
@@ -1395,11 +1395,11 @@ namespace PS_ControlPrecios
             Boolean bEncontroEnLista = false;
             String sRegistros;
             sRegistros = Conexiones.DevuelveValorConSentencia(conexionDB, "SELECT COUNT(COD_AGR) AS TOTAGR FROM tblOfertasAgr WHERE CVE_OFR='" + TextoSql(sOferta) + "' AND CAT_AGR=1;");
-            if ((Object)sRegistros != null) {
+            if (sRegistros != null) {
                 if (sRegistros != "0" && sRegistros != "") {
                     sRegistros = PS_Conexiones.Conexiones.DevuelveValorConSentencia(conexionDB, "SELECT COUNT(COD_CLI) AS TOTCLI FROM tblOfertasAgr INNER JOIN tblGpoClientes ON tblOfertasAgr.COD_AGR="+
                                        "tblGpoClientes.COD_AGR AND CVE_OFR='" + TextoSql(sOferta) + "' AND tblOfertasAgr.CAT_AGR=1 AND tblGpoClientes.COD_CLI='" + TextoSql(sCliente) + "';");
-                    if ((Object)sRegistros != null) {
+                    if (sRegistros != null) {
                         if (sRegistros != "0" && sRegistros != "") bEncontroEnLista = true;
                     } else bEncontroEnLista = true;        
                 } else bEncontroEnLista = true;
@@ -1409,7 +1409,7 @@ namespace PS_ControlPrecios
         }
         private static String ConvFecha(String sFormu, LansaNixDLL.LansaNix DelfinDll)
         {
-            String x = "";
+            String sFormulaConvertida = "";
             DateTime Fecha;           
             double cFechas = 0;
 
@@ -1429,13 +1429,13 @@ namespace PS_ControlPrecios
                             return "";
                         }
                         cFechas = Fecha.ToOADate();                        
-                        x = x + " " + cFechas.ToString() ;                        
+                        sFormulaConvertida = sFormulaConvertida + " " + cFechas.ToString() ;                        
                     }
-                    else x = x + " " + DelfinDll.EvalContenido;
+                    else sFormulaConvertida = sFormulaConvertida + " " + DelfinDll.EvalContenido;
                 }
             }while (DelfinDll.EvalToken != CharToFind) ;          
             
-            return x;
+            return sFormulaConvertida;
         }
     }
 }

@@ -115,18 +115,18 @@ namespace PS_ControlPrecios
             DataTable dt;
 
             Conexiones.Conexion(CadenaDeConexion);
-            LandeTec.Articulo myCodigo = new LandeTec.Articulo();
-            myCodigo.DefinicionArticulo(CadenaDeConexion, ref CodigoDelArticulo);
-            string CodigoPrincipal = myCodigo.CodigoPrincipalArticulo;
+            LandeTec.Articulo objArt = new LandeTec.Articulo();
+            objArt.DefinicionArticulo(CadenaDeConexion, ref CodigoDelArticulo);
+            string CodigoPrincipal = objArt.CodigoPrincipalArticulo;
 
 
             if (CodigoDeImpuesto1 < 0)
             {
-                Impuesto1EsGravable = myCodigo.Impuesto1Gravable;
-                PorcentajeImpuesto1 = myCodigo.PorcentajeImpuesto1;
-                PorcentajeImpuesto2 = myCodigo.PorcentajeImpuesto2;
-                cCuotaImpuestoBase1 = myCodigo.CuotaBaseImpuesto1;
-                cCuotaImpuestoBase2 = myCodigo.CuotaBaseImpuesto2;
+                Impuesto1EsGravable = objArt.Impuesto1Gravable;
+                PorcentajeImpuesto1 = objArt.PorcentajeImpuesto1;
+                PorcentajeImpuesto2 = objArt.PorcentajeImpuesto2;
+                cCuotaImpuestoBase1 = objArt.CuotaBaseImpuesto1;
+                cCuotaImpuestoBase2 = objArt.CuotaBaseImpuesto2;
                 cEquivUnidad = equivalencia_;
             }
 
@@ -288,11 +288,9 @@ namespace PS_ControlPrecios
         public static decimal TruncarImporte(decimal Importe, byte Decimales)
         {
             decimal factor = 0m;
-            decimal T = 0m;
             decimal coef = ((decimal)Math.Pow(10, Decimales));
-            factor = (decimal)Math.Truncate(Importe * coef);
-            T = factor / coef;
-            return T;
+            factor = Math.Truncate(Importe * coef);
+            return factor / coef;
         }
         public bool PrecioDescuentoConImpuesto(string CadenaDeConexion, string CodigoDeArticulo, string UnidadMovimiento, ref decimal PrecioActualSinImpuesto, decimal ImpuestoEnImporte, decimal PorcentajeDeDescuento, bool ValidarCosto, decimal cEquiv)
         {

@@ -57,9 +57,7 @@ namespace PS_Formatos
         }
         public static String ReemplazarCadena(String sCadenaOriginal, String sCadenaBuscada, String sCadenaNueva )
         {
-            String functionReturnValue = sCadenaOriginal;
-            functionReturnValue = functionReturnValue.Replace(sCadenaBuscada, sCadenaNueva);
-            return functionReturnValue;
+            return sCadenaOriginal.Replace(sCadenaBuscada, sCadenaNueva);
         }
     }
 }
