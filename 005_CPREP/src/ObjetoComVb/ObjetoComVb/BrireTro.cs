@@ -53,8 +53,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
 
             string[,] datos;
             XmlNodeList nodeList, dt;
@@ -390,8 +390,8 @@ namespace BrireTro
 
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
 
             XmlNodeList nodeList, dt;
             XmlDocument xmlDoc = new XmlDocument();
@@ -669,8 +669,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
 
             switch (tipo)
             {
@@ -697,8 +697,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
 
             aduana = cadena.Substring(0, 2); 
             patente = cadena.Substring(4, 2);
@@ -721,8 +721,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
             cadena = tabla.ValidaAduanaCFDI(aduana);
 
             return cadena;
@@ -733,8 +733,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
             cadena = tabla.ValidaClaveProdServ(id);
 
             return cadena;
@@ -765,8 +765,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
 
             string[,] datos;
             XmlNodeList nodeList, dt;
@@ -851,8 +851,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
 
             string[,] datos;
             XmlNodeList nodeList, dt;
@@ -895,8 +895,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
             if (valida)
             {
                 mensaje = tabla.ValidaServidor(url, idUsuario);
@@ -920,8 +920,8 @@ namespace BrireTro
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 524288;
             binding.ReaderQuotas.MaxStringContentLength = 524288;
-            EndpointAddress enderPoint = new EndpointAddress(urlEndPoint);
-            tabla = new BrireTroClient(binding, enderPoint);
+            EndpointAddress endPoint = new EndpointAddress(urlEndPoint);
+            tabla = new BrireTroClient(binding, endPoint);
             if (valida)
             {
                 mensaje = tabla.VersionCFDI(idUsuario);
