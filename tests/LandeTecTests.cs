@@ -5,7 +5,7 @@ using V = LandeTec.ValidacionArticulo;
 using Op = LandeTec.ValidacionArticulo.PSValidacionDeArticulo;
 using Mov = LandeTec.ValidacionArticulo.PSValidacionDeMovimientos;
 
-// LandeTec (jobs 18-25) on MariaDB, through the public calls; codes LT-...
+// LandeTec on MariaDB, through the public calls; codes LT-...
 public class LandeTecTests
 {
     const string C = BaseDatos.Cadena;
@@ -34,7 +34,6 @@ public class LandeTecTests
 
     static readonly DayOfWeek[] Todos = { DayOfWeek.Monday, DayOfWeek.Tuesday, DayOfWeek.Wednesday, DayOfWeek.Thursday, DayOfWeek.Friday, DayOfWeek.Saturday, DayOfWeek.Sunday };
 
-    // 18
     [Fact]
     public void DefinicionArticuloPorCodigoAlterno()
     {
@@ -126,7 +125,6 @@ public class LandeTecTests
         Assert.Equal(0m, a.CuotaBaseImpuesto2);
     }
 
-    // 19
     [Fact]
     public void ResolucionDeCodigos()
     {
@@ -155,7 +153,6 @@ public class LandeTecTests
         Assert.Equal("Unidad base no definida", v.MensajeDevuelto);
     }
 
-    // 20
     [Fact]
     public void ValidarArticuloSegunSuCatalogo()
     {
@@ -207,7 +204,6 @@ public class LandeTecTests
         Assert.True(v.ValidarArticulo(C, "LT-B3", Op.EnAgrupacionLibre));
     }
 
-    // 21
     [Fact]
     public void ValidarMovimientosDeAlmacen()
     {
@@ -237,7 +233,6 @@ public class LandeTecTests
         Assert.False(v.ValidarMovimientos(C, "LT-CAP", Mov.Hay_Compras));
     }
 
-    // 22
     [Fact]
     public void CodigoExtraLibreSoloSiNingunOtroArticuloLoUsa()
     {
@@ -248,7 +243,6 @@ public class LandeTecTests
         Assert.True(v.ValidarCodigoExtraEnBD(C, "LT-A", "LT-A-CJ"));
     }
 
-    // 23
     [Fact]
     public void ArticuloRestringidoPorSuCodigoAlterno()
     {
@@ -290,7 +284,7 @@ public class LandeTecTests
         Assert.False(v.ArticuloEstaRestringido(C, "LT-R6"));
     }
 
-    // 24: LT-SBL es segmentable (PZA, sin impuestos), LT-S1 ya es su segmento, LT-S2 es mercancía y puede serlo
+    // LT-SBL es segmentable (PZA, sin impuestos), LT-S1 ya es su segmento, LT-S2 es mercancía y puede serlo
     void Segmentos()
     {
         BaseDatos.Ejecuta(
@@ -339,7 +333,6 @@ public class LandeTecTests
         Assert.Equal("Código no válido para segmento: LT-S3", v.MensajeDevuelto);
     }
 
-    // 25
     [Fact]
     public void ArticuloParaVentaSiEstaEnAlmacenDeVenta()
     {

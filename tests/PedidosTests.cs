@@ -74,7 +74,6 @@ public class PedidosTests
         }
     }
 
-    // 1
     [Fact]
     public void ArticuloConPrecioConYSinImpuestos()
     {
@@ -94,7 +93,6 @@ public class PedidosTests
         Assert.Equal("PEDA1.png", (string)a["Imagen"]);
     }
 
-    // 2
     [Fact]
     public void ValidarDaEmpresaYAjustes()
     {
@@ -108,7 +106,6 @@ public class PedidosTests
         Assert.Equal("30.00", (string)r["CargoXEntrega"]);
     }
 
-    // 3
     [Fact]
     public void BuscaClientePorCodigo()
     {
@@ -119,7 +116,6 @@ public class PedidosTests
         Assert.Equal("Av. Juarez", (string)r["DatosCliente"]["CALL_NUM"]);
     }
 
-    // 4
     [Fact]
     public void GuardaClienteDaDeAltaConElSiguienteNumeroYActualiza()
     {
@@ -134,7 +130,6 @@ public class PedidosTests
         Assert.Equal("5551234", BaseDatos.Valor("SELECT TEL1_CLI FROM tblCatClientes WHERE COD_CLI='" + cod + "'"));
     }
 
-    // 5
     [Fact]
     public void GuardaClientesCuentaLosGuardados()
     {
@@ -146,7 +141,6 @@ public class PedidosTests
         Assert.Equal("2", BaseDatos.Valor("SELECT COUNT(*) FROM tblCatClientes WHERE COD_CLI IN ('PC51','PC52','PC53')"));
     }
 
-    // 6
     [Fact]
     public void GeneraPedidoConClienteNuevo()
     {
@@ -164,7 +158,7 @@ public class PedidosTests
         Assert.Equal("Rosa Diaz", BaseDatos.Valor("SELECT NOM_CLI FROM tblCatClientes WHERE COD_CLI='PC6'"));
     }
 
-    // 7, through the running host over HTTP, which asks the PS Servicios stand-in
+    // Through the running host over HTTP, which asks the PS Servicios stand-in
     [Fact]
     public void BuscaTransaccionPorElHost()
     {
@@ -174,7 +168,6 @@ public class PedidosTests
         Assert.Equal("250.00", (string)r["IMPORTE"]);
     }
 
-    // 8
     [Fact]
     public void ConsultaPedidosDelClienteMasRecientePrimero()
     {
@@ -192,7 +185,6 @@ public class PedidosTests
         Assert.Equal(3m, decimal.Parse((string)p["Cantidad"]));
     }
 
-    // 9
     [Fact]
     public void ConsultaPedidosRepartidorSoloRegistradosYEnCamino()
     {
@@ -207,7 +199,6 @@ public class PedidosTests
         Assert.Equal("Eva Solis", (string)r["Folios"][0]["NomCliente"]);
     }
 
-    // 10
     [Fact]
     public void ActualizaReferenciaYRepartidor()
     {
@@ -217,7 +208,6 @@ public class PedidosTests
         Assert.Equal("AUT-77|2|PR10", BaseDatos.Valor("SELECT CONCAT_WS('|',REF_PED,TIP_REF,COD_REP) FROM tblGralPedidos WHERE FOL_PED=" + f));
     }
 
-    // 11
     [Fact]
     public void ConsultaReferenciaDelPedido()
     {
@@ -229,7 +219,6 @@ public class PedidosTests
         Assert.Equal("1", (string)J(ws.ConsultaReferencia("999999"))["Codigo"]);
     }
 
-    // 12
     [Fact]
     public void ActualizaEstatusDelPedido()
     {
@@ -239,7 +228,6 @@ public class PedidosTests
         Assert.Equal("3", BaseDatos.Valor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED=" + f));
     }
 
-    // 13
     [Fact]
     public void CancelaPedidoRegistrado()
     {
@@ -248,7 +236,6 @@ public class PedidosTests
         Assert.Equal("4", BaseDatos.Valor("SELECT COD_STS FROM tblGralPedidos WHERE FOL_PED=" + f));
     }
 
-    // 14
     [Fact]
     public void LoginRepartidorCorrecto()
     {
@@ -260,7 +247,6 @@ public class PedidosTests
         Assert.Equal("Repartidor PR14", (string)r["Repartidor"]["NombreRepartidor"]);
     }
 
-    // 15
     [Fact]
     public void EstadosYCiudades()
     {
