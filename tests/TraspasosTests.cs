@@ -60,9 +60,9 @@ public class TraspasosTests
         Assert.Equal(4m, Num("SELECT CAN_SAL FROM tblAdicionalCapas WHERE REF_SAL='" + refMov + "' AND REF_ENT='ENTTRA1'"));
         Assert.Equal(6m, Num("SELECT EXI_ACT FROM tblCatArticulos WHERE COD1_ART='TRA1'"));
         Assert.Equal(6m, Num("SELECT EXI_ALM FROM tblExiPorAlmacen WHERE COD1_ART='TRA1' AND COD_ALM='TA1'"));
-        // el folio del concepto avanza uno; el del tipo, uno por el movimiento y uno por renglón
+        // el folio del concepto y el del tipo avanzan uno, por el movimiento
         Assert.Equal("0000101", BaseDatos.Valor("SELECT FOL_CON FROM tblConceptos WHERE COD_CON='TALM'"));
-        Assert.Equal("0000102", BaseDatos.Valor("SELECT FOL_TIP FROM tblTipoConcepto WHERE COD_TIP='SALM'"));
+        Assert.Equal("0000101", BaseDatos.Valor("SELECT FOL_TIP FROM tblTipoConcepto WHERE COD_TIP='SALM'"));
     }
 
     [Fact]

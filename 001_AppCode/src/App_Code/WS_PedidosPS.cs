@@ -445,6 +445,8 @@ public class WS_PedidosPS : IWS_PedidosPS
     }
 
     // Metodos privados
+    private static readonly object oAltaDeClientes = new object();
+
     private static clsCliente ClienteDeBD(clsBaseDatos d, string sCondicion, string sValor)
     {
         DataTable dtCliente = d.datatableBD("SELECT COD_CLI,NOM_CLI,CALL_NUM,COL_CLI,TEL1_CLI,RFC_CLI,NUM_EXT,NUM_INT,COP_CLI,MAIL_CLI FROM tblCatClientes WHERE " + sCondicion + ";", sValor);
@@ -482,10 +484,14 @@ public class WS_PedidosPS : IWS_PedidosPS
         }
         else
         {
-            if (string.IsNullOrEmpty(c.COD_CLI))
-                c.COD_CLI = d.stringValor("SELECT IFNULL(MAX(CAST(COD_CLI AS UNSIGNED)),0)+1 FROM tblCatClientes;");
-            bGuardado = d.ejecuta("INSERT INTO tblCatClientes (COD_CLI,NOM_CLI,CALL_NUM,COL_CLI,TEL1_CLI,RFC_CLI,NUM_EXT,NUM_INT,COP_CLI,MAIL_CLI) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9);",
-                                  c.COD_CLI, c.NOM_CLI, c.CALL_NUM, c.COL_CLI, c.TEL1_CLI, c.RFC_CLI, c.NUM_EXT, c.NUM_INT, c.COP_CLI, c.MAIL_CLI);
+            // Una alta a la vez: el siguiente codigo se lee y se inserta sin que otra solicitud tome el mismo
+            lock (oAltaDeClientes)
+            {
+                if (string.IsNullOrEmpty(c.COD_CLI))
+                    c.COD_CLI = d.stringValor("SELECT IFNULL(MAX(CAST(COD_CLI AS UNSIGNED)),0)+1 FROM tblCatClientes;");
+                bGuardado = d.ejecuta("INSERT INTO tblCatClientes (COD_CLI,NOM_CLI,CALL_NUM,COL_CLI,TEL1_CLI,RFC_CLI,NUM_EXT,NUM_INT,COP_CLI,MAIL_CLI) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9);",
+                                      c.COD_CLI, c.NOM_CLI, c.CALL_NUM, c.COL_CLI, c.TEL1_CLI, c.RFC_CLI, c.NUM_EXT, c.NUM_INT, c.COP_CLI, c.MAIL_CLI);
+            }
         }
         sMensaje = bGuardado ? "Cliente guardado" : "No se pudo guardar el cliente " + c.COD_CLI;
         return bGuardado;

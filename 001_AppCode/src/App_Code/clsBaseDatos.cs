@@ -64,6 +64,7 @@ public class clsBaseDatos
         }
         catch (Exception ex)
         {
+            mensaje = ex.Message + " --- " + ex.InnerException;
             conexionMySQL.Close();
         }
     }

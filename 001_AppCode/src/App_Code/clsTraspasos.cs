@@ -237,9 +237,6 @@ public class clsTraspasos
                     rstTemporal10.Columns.Add("FEC_PEDIM");
                     rstTemporal10.Columns.Add("REG_LEIDO", typeof(bool));
 
-                    if (bMovGeneradoConExito)
-                        RegresaFolioGrl(true, "SALM", ref sMensajeFolio);
-
                     //Variables para movimiento Almacen
                     string sNumMovAlmacen = d.stringValor("SELECT NUM_MOV FROM tblGralAlmacen WHERE FOL_GRL='" + sFol_Gen + "';");
                     if (sNumMovAlmacen.Length > 0)
@@ -1364,7 +1361,7 @@ public class clsTraspasos
 
             if (!(Int64.TryParse(sTemp, out temp)))
             {
-                PosicionNumeros = i + 1;
+                PosicionNumeros = i;
 
                 break;
             }
@@ -1782,8 +1779,9 @@ public class clsTraspasos
         {
             iCntRenglon = 0;
 
-            foreach (DataRow rw in rstApuntador.Rows)
+            for (int iApuntador = 0; iApuntador < rstApuntador.Rows.Count; iApuntador++)
             {
+                DataRow rw = rstApuntador.Rows[iApuntador];
                 codPaq = rw["PRI_PAQ"].ToString();
 
                 if (DesglosePromocion(codPaq, Convert.ToDecimal(rw["CAN_SUB"].ToString()), rw["SUB_PAQ"].ToString(), ref rstApuntador, ref rstRenPaquetes, sCodAlmBase))
@@ -1836,6 +1834,7 @@ public class clsTraspasos
                 rstApuntador.Rows.Add(rw["COD1_PAQ"].ToString(), CantPri, rw["COD1_ART"].ToString(), Convert.ToDecimal(rw["CAN_ART"].ToString()) * CantPri);
 
                 ValidarArticulo = true;
+                continue;
             }
             else
             {
@@ -1874,7 +1873,7 @@ public class clsTraspasos
             }
             else
             {
-                sCodUndBaseTemp = rstTemp.Rows[0]["COD_UND"].ToString();
+                sCodUndBaseTemp = "";
 
                 if (rw["EQV_UND"].ToString() != "0")
                 {
