@@ -305,7 +305,7 @@ public class LandeTecTests
         Assert.True(v.ValidarCodigoParaSegmentable(C, "LT-SBL"));
         Assert.True(v.ValidarCodigoParaSegmentable(C, "LT-LIBRE"));
         Assert.False(v.ValidarCodigoParaSegmentable(C, "LT-S2"));
-        Assert.Equal("Código no válido para segmentable", v.MensajeDevuelto);
+        Assert.Equal("El código ya está asignado a un artículo", v.MensajeDevuelto);
         Assert.True(v.ValidarCodigoParaSegmento(C, "LT-S2", "LT-SBL", "PZA", 0, 0, true));
     }
 

@@ -60,6 +60,11 @@ namespace LandeTec
         public decimal CuotaBaseImpuesto1 { get { return cCuotaBaseImpuesto1; } }
         public decimal CuotaBaseImpuesto2 { get { return cCuotaBaseImpuesto2; } }
 
+        public Articulo()
+        {
+            Class_Initialize();
+        }
+
         void Class_Initialize()
         {
             dFechaUltCom = System.DateTime.Today;
@@ -105,6 +110,10 @@ namespace LandeTec
             else
             {
                 sMensajeDevuelto = "Artículo no encontrado: " + CodigoDeArticulo;
+                sDescripcion1 = ""; sDescripcion2 = "";
+                iCodImpuesto1 = 0; iCodImpuesto2 = 0; iCodMoneda = 0; cMargenUtil = 0;
+                bGeneraPuntos = false; bArtCaduca = false;
+                Class_Initialize();
             }
             dtArticulos.Clear();
 

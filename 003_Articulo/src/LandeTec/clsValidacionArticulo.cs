@@ -331,7 +331,7 @@ namespace LandeTec
                         }
                     }
                 }
-                if (!bRetorno)
+                if (!bRetorno && !bPruebaValidacion)
                     sMensajeDevuelto = "Código no válido para segmentable";
                 return bRetorno;
             }
