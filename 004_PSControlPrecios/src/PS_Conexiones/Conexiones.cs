@@ -14,6 +14,7 @@ namespace PS_Conexiones
         public static String sCadenaDeConexionGlobal = "";
         public static String sMensajeDeError = "" ;
         private static String sTipo = "";  //Indica que tipo de conexion se hara a BD
+        private static int iRegistros = 0;
 
         private static DbConnection conexionMySQL = new OdbcConnection();
         private static MySqlConnection cxnMySQL = new MySqlConnection();
@@ -126,6 +127,7 @@ namespace PS_Conexiones
                 try
                 {
                     functionReturnValue = ejecuta(sSentencia);
+                    iRegistrosAfectados = iRegistros;
                 }
 
                 catch (Exception e)
@@ -158,6 +160,7 @@ namespace PS_Conexiones
         public static bool ejecuta(String cadena )
         {
             bool functionReturnValue = false;
+            iRegistros = 0;
 
             if (cadena.Length > 0)
             {
@@ -173,7 +176,7 @@ namespace PS_Conexiones
                     try
                     {
                         abreConexion();
-                        cmdMDB.ExecuteNonQuery();
+                        iRegistros = cmdMDB.ExecuteNonQuery();
                         functionReturnValue = true;
                     }
                     catch (Exception ex)
@@ -358,7 +361,7 @@ namespace PS_Conexiones
 
                     MySqlCommand dbCommand = new MySqlCommand(sentencia, dbConnection);
                     dbCommand.CommandType = CommandType.Text;
-                    dbCommand.ExecuteReader();
+                    iRegistros = dbCommand.ExecuteReader().RecordsAffected;
 
                     // Cierra la conexión en caso de que existiera
                     if (dbConnection.State == ConnectionState.Open)

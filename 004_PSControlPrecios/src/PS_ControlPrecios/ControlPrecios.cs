@@ -61,7 +61,7 @@ namespace PS_ControlPrecios
 
             for (long x = 0; x < lngTabla; x++)
             {
-                dPorGan = 0; dPrecSinImp = 0; dPrecConImp = 0;
+                dPorGan = 0; dPrecSinImp = 0; dPrecConImp = 0; dEqvUnd = 1;
                 sCodigo = ArregloComprasPrecios[0, x];
                 sUnidad = ArregloComprasPrecios[1, x];
                 dPrecioUnitario = Convert.ToDecimal(ArregloComprasPrecios[3, x]);

@@ -321,7 +321,7 @@ namespace PS_ControlPrecios
                 cPrecioSinImpuestosCalculado = Math.Round(cPrecioSinImpuestosCalculado / (1 + cFactorImpuesto1), 4);
 
                 cFactorImpuesto1 = Math.Round(cPrecioSinImpuestosCalculado * cFactorImpuesto1 + cTasaImpuesto1, 4);
-                cFactorImpuesto2 = Math.Round((cPrecioSinImpuestosCalculado + cFactorImpuesto1) * cFactorImpuesto2, 4);
+                cFactorImpuesto2 = Math.Round((cPrecioSinImpuestosCalculado + cFactorImpuesto1) * cFactorImpuesto2 + cTasaImpuesto2, 4);
             }
 
             cImpuestoRegistrado1 = cFactorImpuesto1; cImpuestoRegistrado2 = cFactorImpuesto2;
@@ -334,7 +334,7 @@ namespace PS_ControlPrecios
             bBanderaOK = mPoliticas.RecalcularPrecioPorParametros(CadenaDeConexion, CodigoDeArticulo, cPrecioSinImpuestosCalculado, cPrecioConImpuestosCalculado, cImpuestoPorImporte, cEquivUnidad);
             cPrecioSinImpuesto = mPoliticas.PrecioSinImpuesto;
             cPrecioConImpuesto = mPoliticas.PrecioConImpuesto;
-            ImpuestoPorImporte = mPoliticas.ImpuestoEnImporte;
+            cImpuestoPorImporte = mPoliticas.ImpuestoEnImporte;
             mPoliticas = null;
 
             return bBanderaOK;
@@ -1158,7 +1158,7 @@ namespace PS_ControlPrecios
                                 if (!bImpuestoGravable || cPorcentajeImpuesto2 == 0) cPrecioSinImpuesto = cPrecioSinImpuesto / (1 + (cPorcentajeImpuesto1 + cPorcentajeImpuesto2) / 100);
                                 else
                                 {
-                                    cPrecioSinImpuesto = cPrecioConImpuesto / (1 + cPorcentajeImpuesto1 / 100);
+                                    cPrecioSinImpuesto = cPrecioSinImpuesto / (1 + cPorcentajeImpuesto1 / 100);
                                     cPrecioSinImpuesto = cPrecioSinImpuesto / (1 + cPorcentajeImpuesto2 / 100);
                                 }
                             }
@@ -1335,7 +1335,7 @@ namespace PS_ControlPrecios
 
                         if (sMensaje == "" && iDecimales != DelfinDll.C_NULO)
                         {
-                            cCalculoCadenaAux = Convert.ToDecimal(String.Format("{0:##0.0000}", sPrecioAuxiliar));
+                            cCalculoCadenaAux = Convert.ToDecimal(String.Format("{0:##0.0000}", Convert.ToDecimal(sPrecioAuxiliar)));
                             cCalculoCadena = cCalculoCadenaAux;
 
                             if (!bImpuestoGravable || cPorcentajeImpuesto2 == 0)

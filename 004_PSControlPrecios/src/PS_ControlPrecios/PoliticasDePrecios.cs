@@ -15,21 +15,21 @@ namespace PS_ControlPrecios
 
         public int precioAntesImp = -1;
 
-        internal static bool bImpuestoGravable = false;
-        internal static int iCodigoMonedaArticulo = 1;
-        internal static decimal cPrecioConImpuesto = 0m;
-        internal static decimal cPrecioSinImpuesto = 0m;
-        internal static decimal cImpuestoPorImporte = 0m;
-        internal static decimal cPorcentajeImpuesto1 = 0m;
-        internal static decimal cPorcentajeImpuesto2 = 0m;
-        internal static decimal cCostoArticulo = 0m;
+        internal bool bImpuestoGravable = false;
+        internal int iCodigoMonedaArticulo = 1;
+        internal decimal cPrecioConImpuesto = 0m;
+        internal decimal cPrecioSinImpuesto = 0m;
+        internal decimal cImpuestoPorImporte = 0m;
+        internal decimal cPorcentajeImpuesto1 = 0m;
+        internal decimal cPorcentajeImpuesto2 = 0m;
+        internal decimal cCostoArticulo = 0m;
 
-        internal static string sMensajeDevuelto = "";
-        internal static decimal cCuotaImporImpuesto1 = 0;
-        internal static decimal cCuotaImporImpuesto2 = 0;
-        internal static decimal cCuotaImpuestoBase1 = 0;
-        internal static decimal cCuotaImpuestoBase2 = 0;
-        internal static decimal cEquivUnidad = 0;
+        internal string sMensajeDevuelto = "";
+        internal decimal cCuotaImporImpuesto1 = 0;
+        internal decimal cCuotaImporImpuesto2 = 0;
+        internal decimal cCuotaImpuestoBase1 = 0;
+        internal decimal cCuotaImpuestoBase2 = 0;
+        internal decimal cEquivUnidad = 0;
 
         public bool Impuesto1Gravable
         {
@@ -533,6 +533,7 @@ namespace PS_ControlPrecios
                 }
                 else
                 {
+                    sMensajeDevuelto = "No se encontró el usuario o la contraseña es incorrecta";
                     Devuelve = false;
                 }
                 DT.Clear();
@@ -547,6 +548,8 @@ namespace PS_ControlPrecios
             dt = Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT COS_UCO FROM tblUndCosPreArt WHERE (COD1_ART='" + MySqlHelper.EscapeString(CodigoDeArticulo ?? "") + "' AND COD_UND='" + MySqlHelper.EscapeString(Unidad ?? "") + "');");
             if (dt.Rows.Count != 0)
                 cCostoArticulo = Convert.ToDecimal(dt.Rows[0]["COS_UCO"].ToString());
+            else
+                cCostoArticulo = 0;
             dt.Clear();
 
             dt = Conexiones.DevuelveDataTable(CadenaDeConexion, "SELECT TIP_CAM FROM tblMonedas WHERE COD_MON=" + Moneda.ToString() + ";");
