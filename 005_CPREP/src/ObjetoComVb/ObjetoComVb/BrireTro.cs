@@ -752,6 +752,7 @@ namespace BrireTro
                 frm.ShowDialog();
                 clave = frm.id;
                 descripcion = frm.nombre;
+                frm.Dispose();
                 binario = true;
             }
 
@@ -878,6 +879,7 @@ namespace BrireTro
             try
             {
                 System.Net.IPHostEntry host = System.Net.Dns.GetHostEntry("www.google.com");
+                mensaje_ = "";
                 return true;
             }
             catch (Exception ex)
